@@ -1,0 +1,919 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using UnityEngine;
+ 
+/// <summary>
+/// Editor-only helper that can replay a logged session, choose and build towers automatically, or
+/// run a configured wave in a sandbox copy of the level.
+/// </summary>
+public class CMrBot: CRelator {
+    /// <summary>
+    /// One replay slot; action1 is 1 build, 2 upgrade, 3 sell, 4 begin wave, 5 time scale, and 0
+    /// means no action.
+    /// </summary>
+    struct repl {
+        public int x;
+        public int y;
+        public int action1;
+        public string kind;
+    };
+	
+    private float best_point;
+    private float best_way;
+    private float best_free;
+    private const float WAIT_TIME = 0.1f;
+    
+    /// <summary>
+    /// Indexed by whole seconds of level time, so a log can cover moments 0 to 9999 only.
+    /// </summary>
+    repl[] time_log = new repl[10000];    
+    /// <summary>
+    /// Arrays are 15x8 while the playable grid is l_x by l_y (14x7), so the x+1 and y+1 neighbour
+    /// reads in getPoint stay in bounds.
+    /// </summary>
+    private float[,] map = new float[15,8];
+    private float[,] map_way = new float[15,8];
+    private float[,] map_line = new float[15,8];
+    private CStaticText[,] h_text = new CStaticText[15,8];
+    CStaticText t0;
+    /// <summary>
+    /// Odd columns hold one row fewer than even ones; every grid loop skips the hex (odd x, y ==
+    /// l_y-1).
+    /// </summary>
+    int l_x = 14;
+    int l_y = 7;
+    int x1;
+    int y1;
+    int wn;
+    float wdt;
+    float wp;
+    int wn2;
+    float wdt2;
+    float wp2;
+    String sh="10";
+    String sh2="1.0";
+    String sh3="0";
+    String sh4="direct";
+    String s2h="0";
+    String s2h2="1.0";
+    String s2h3="10";
+    String s2h4="heavy";
+	public int mode;
+    
+    float t1;
+    float t2;
+    bool replay;
+    public int moment1;
+    public int moment2;
+
+    private bool enabled;
+    private float leftTime;
+    private CLevel level;
+    public CMrBot(CLevel _level) {
+        level = _level;
+        replay=false;
+    }
+    public override void onGui(){
+        if( level.getScene().getEditor()!=null ){
+            sh = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-270, 100, 20), sh );
+            sh2 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-300, 100, 20), sh2 );
+            sh3 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-330, 100, 20), sh3 );
+            sh4 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-360, 100, 20), sh4 );
+            s2h = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-270, 100, 20), s2h );
+            s2h2 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-300, 100, 20), s2h2 );
+            s2h3 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-330, 100, 20), s2h3 );
+            s2h4 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-360, 100, 20), s2h4 );
+            if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-180, 100, 50 ), enabled ? "AI On" : "AI Off" ) ){
+                enabled = !enabled;
+            }
+
+            if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-120, 100, 50), "Refresh" ) ){
+                level.getScene().refreshLevel();
+            }
+
+            if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-60, 100, 50), "Return" ) ){
+                level.getScene().getMgr().switchScene( typeof(CSelectScene) );
+            }
+            if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-210, 100, 25), "Log load" ) ){
+                readLog();
+            }
+            if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-245, 100, 25), "Calc Wave" ) ){
+                calcWave();
+            }
+
+        }
+    }
+    /// <summary>
+    /// Throttles the bot to one decision every WAIT_TIME seconds instead of every frame.
+    /// </summary>
+    public void process(){
+        if( !enabled ){
+            return;
+        }
+        leftTime -= Time.deltaTime;
+        if( leftTime <= 0 ){
+            leftTime = WAIT_TIME;
+            action();
+        }
+    }
+    /// <summary>
+    /// Each line is "level;moment; action;args", and fields after a ';' keep their leading space,
+    /// which is why the comparisons below include it.
+    /// </summary>
+    public void readLog(){
+      try{
+        replay=true;
+        System.IO.StreamReader sr = new System.IO.StreamReader ("log.txt", false); 
+            
+        string line=string.Empty;
+        string[] s_rec, kind;
+        int moment=0;
+        MonoBehaviour.print( "Read begin \n");
+        while (!sr.EndOfStream) {
+            line= sr.ReadLine();
+            // Empty lines are skipped because Split would give no level name to match.
+            if( line.Length>0 )
+            {
+            s_rec=line.Split(';');
+            if( s_rec[0]==level.getName()){
+                // A " pauseoff" record carries no time, so its action is stored at the moment from
+                // the previous line (0 if none yet).
+                if( s_rec.Length>1 && s_rec[1]!=" pauseoff" )
+                        moment= (int)System.Convert.ToDouble( s_rec[1] ); 
+                if( s_rec.Length>2 ){
+                    if( s_rec[2]==" build" ){
+                        // A later record at the same second overwrites an earlier one, so only one
+                        // action per second survives.
+                        time_log[moment].action1=1;
+                        time_log[moment].kind=s_rec[3];
+                        kind=s_rec[4].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
+                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                    }
+                    if( s_rec[2]==" upgrade" ){
+                        time_log[moment].action1=2;
+                        kind=s_rec[3].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
+                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                    }
+                    if( s_rec[2]==" sell" ){
+                        time_log[moment].action1=3;
+                        kind=s_rec[3].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
+                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                    }
+                    if( s_rec[2]==" beginwave" ){
+                        time_log[moment].action1=4;
+                    }
+                    if( s_rec[2]==" timescale" ){
+                        time_log[moment].action1=5;
+                        time_log[moment].kind=s_rec[3];
+                    }
+  
+                    MonoBehaviour.print( moment.ToString()+" "+s_rec[1] +"_"+s_rec[2]+"_"+s_rec[3]+"\n");
+                }
+            }
+            }
+        }
+        sr.Close();
+       }catch{
+            MonoBehaviour.print( " file not found!\n" );
+       };
+    }
+	
+	public int sandboxProcess(){
+        return sandboxProcess( 1/30f, level.getData() );
+    }
+	
+    public int sandboxProcess( CLevelData levelData ){
+        return sandboxProcess( 1/30f, levelData );
+    }
+
+    public int sandboxProcess( float frameTime, CWaveData wave ){
+        CLevelData levelData = new CLevelData();
+        levelData.startGold = level.getData().startGold;
+        levelData.startLifes = level.getData().startLifes;
+        levelData.waves = new CWaveData[1];
+        levelData.waves[0] = wave;
+        return sandboxProcess( 1/30f, levelData );
+    }
+    /// <summary>
+    /// Runs a full copy of the level to the end and returns the lives left; the live level is only
+    /// read, through saveToStream.
+    /// </summary>
+    public int sandboxProcess( float frameTime, CLevelData levelData ){
+        if( levelData == null ){
+            throw new Exception( "level data is null" );
+        }
+        // Sound, the real-time clock and the collector are switched off for the run and restored
+        // in reverse order afterwards.
+        Fwk.getSndMgr().setEnabled(false);
+        Timer.enableManual( frameTime );
+        level.getGame().getCollector().disable();
+        MemoryStream outStream = new MemoryStream();
+        // The level is cloned by serialising it to memory and loading a new CLevel from that
+        // stream, so the position must be rewound first.
+        level.saveToStream( outStream, true );
+        outStream.Position = 0;
+        CLevel l = new CLevel( level.getScene(), level.getName(), outStream );
+        l.setData( levelData );
+        outStream.Close();
+        // Runs without a time limit; it returns only when the copy stops playing.
+        while( l.isPlaying() ){
+            l.process( false );
+        }
+        l.release();
+        l.getGame().getCollector().enable();
+        Timer.disableManual();
+        Fwk.getSndMgr().setEnabled(true);
+        return l.getLifes();
+    }
+    public void setPoint(int x, int y, float k)
+    {
+      map[x,y]+=k;
+    }
+    /// <summary>
+    /// Sums map over the hex itself and its neighbours, since a distance below 1.5 hex lengths
+    /// covers only the ring of adjacent hexes.
+    /// </summary>
+    public float getPoint2(int x, int y)
+    {
+      float sum=0;
+      SHex h1,h2;
+      h1.x=x;
+      h1.y=y;
+      MonoBehaviour.print("S "+x.ToString()+","+y.ToString() );
+        for( int i=0; i<l_x; i++)
+          for( int j=0; j<l_y; j++){ 
+            h2.x=i; h2.y=j;
+            if( i%2==1 && j==l_y-1 )
+                continue; 
+            float dist = getDist( h1, h2 );
+      
+	  if( dist < 1.5f )
+        sum+=map[i,j];
+          }
+      return sum;
+    }  
+    /// <summary>
+    /// Sums map over the neighbours of (x,y) by index arithmetic, with neighbour offsets that
+    /// depend on whether the column is even or odd.
+    /// </summary>
+    public float getPoint(int x, int y)
+    {
+      float sum=0;
+      if( y > 0 )
+        sum+=map[x,y-1];
+      if( x > 0 )
+        sum+=map[x-1,y];
+      if( y < l_y-(x%2) )
+        sum+=map[x,y+1];
+      if( x < l_x )
+        sum+=map[x+1,y];
+        
+      if( (x%2)==0 ){
+        if( x>0 && y < l_y-1 )
+            sum+=map[x-1,y];
+        if( x<l_x && y < l_y-1 )
+            sum+=map[x+1,y];
+      }
+      else
+      {
+        if( x>0 && y < l_y-1 )
+            sum+=map[x-1,y+1];
+        if( x<l_x && y < l_y-1 )
+            sum+=map[x+1,y+1];
+      }
+      return sum;
+    }
+    /// <summary>
+    /// Distance in units of hex length, so 1 means adjacent.
+    /// </summary>
+    public float getDist(SHex h1,SHex h2)
+    {
+        return ( level.getGrid().fromHex(h1) - level.getGrid().fromHex(h2) ).magnitude / 
+                   level.getGrid().getHexLength();
+    } 
+
+    /// <summary>
+    /// Upgrades at most one tower per call, and only one whose neighbourhood scores above
+    /// best_point/1.1.
+    /// </summary>
+    void upgrade_and_sell(){
+      int s=0;
+      int t=0;
+      CTower tw; 
+      foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+          tw = (CTower)p;
+          if( tw.isUpgradable() 
+              && getPoint(tw.getHexX(),tw.getHexY()) > best_point/1.1f && best_point > 0
+              && level.isHaveGold( tw.getUpgradeGold() ))
+           { 
+              // Before the first wave s is set past the limit, so nothing is upgraded then.
+              if( level.getWavesMgr().getCurWave() < 1 )
+                        s=10;
+              // The tower on the spot picked for the next build is not upgraded.
+              if( tw.getHexX() != x1 || tw.getHexY() != y1 )
+              if( s<1 ){
+                level.changeGold( -tw.getUpgradeGold() );
+                tw.upgrade();
+                s++;
+              }
+           }
+          t=10;
+          if( getPoint(tw.getHexX(),tw.getHexY()) == 0 && best_point > 0 && t<5 )
+             if( !tw.isReleased() ){
+                tw.sell();
+                t++;
+             }
+      }
+    }
+    /// <summary>
+    /// Scans from the highest column and row downwards; with strict '&gt;' the first maximum met,
+    /// the one with the highest indices, wins ties.
+    /// </summary>
+    void find_best_way(){
+	  for( int i=l_x-1; i>-1; i--)
+      for( int j=l_y-1; j>-1; j--){ 
+            if( i%2==1 && j==l_y-1 )
+                continue;    
+		// A fresh probe tower per hex is used only for the isCanBuild test and is never activated
+		// here.
+		CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+		    SHex hex;
+            hex.x = i;
+            hex.y = j;
+              // best_way must be reset before this scan, or an earlier maximum would stop any spot
+              // being picked.
+              if( map_way[i,j] > best_way && level.isCanBuild( hex, waytower ) )
+              {
+                     best_way = map_way[i,j];
+                     x1=i;
+                     y1=j;
+              }
+          }
+          MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+
+                        y1.ToString());
+   }
+    /// <summary>
+    /// Picks the buildable hex with the highest getPoint and dumps the whole score grid to lg.txt,
+    /// writing 0 for hexes that cannot be built on.
+    /// </summary>
+    void find_best_point(){
+      SHex hex ;
+    System.IO.StreamWriter writer = new System.IO.StreamWriter ("lg.txt", false);
+	  for( int i=0; i<l_x; i++)
+      for( int j=0; j<l_y; j++){ 
+        hex.x = i;
+         hex.y = j;
+		CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+        if( j == 0 )
+            writer.WriteLine();
+         if( level.isCanBuild( hex, waytower ) )
+          writer.Write( getPoint(i,j) + " " );
+         else
+          writer.Write( 0 + " " );
+              if( getPoint(i,j) > best_point && level.isCanBuild( hex, waytower ) )
+              {
+                     best_point = getPoint(i,j);
+                     x1=i;
+                     y1=j;
+              }
+          }
+        writer.WriteLine();
+        writer.Write( "="+best_point+" "+x1+"x"+y1 );
+        writer.Close();	  
+    }
+    /// <summary>
+    /// Draws each hex's map_way score on screen and creates the labels lazily, once per hex.
+    /// </summary>
+    void set_hex_text(){
+      for( int i=0; i<l_x; i++)
+        for( int j=0; j<l_y; j++){ 
+            if( i%2==1 && j==l_y-1 )
+                continue;  
+            SHex hex;
+            hex.x = i;
+            hex.y = j;
+            if( h_text[i,j]==null ){
+                h_text[i,j] = new CStaticText( level.getScene().getFont1() );
+            }
+            h_text[i,j].setText( map_way[i,j].ToString() );
+            h_text[i,j].setPosite2( MainCamera.toScreenCoords(
+                    level.getPlainGraphics(), level.getGrid().fromHex( hex ) ) );
+        }
+    }
+    /// <summary>
+    /// For every buildable hex, temporarily places a probe tower, recomputes each remaining wave's
+    /// path, and sums getPoint along those paths.
+    /// </summary>
+    void check_ways(){
+      SHex hex, hex2;
+      System.IO.StreamWriter writer = new System.IO.StreamWriter ("way.txt", false);
+      for( int i=0; i<l_x; i++){
+        for( int j=0; j<l_y; j++){
+            if( i%2==1 && j==l_y-1 )
+                continue;  
+            hex2.x = i;
+            hex2.y = j;
+            if( j == 0 )
+                writer.WriteLine();
+	    CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+        float ways_sum = 0;
+	    if( level.isCanBuild( hex2, waytower ) )
+        {
+            waytower.setPosite2( level.getGrid().fromHex( hex2 ) );
+            waytower.activate();
+        for( int wavecount=0; wavecount<level.getData().waves.Length; wavecount++)
+         if( level.getWavesMgr().getCurWave() <= wavecount ){
+            hex = level.getData().waves[wavecount].subWaves[0].startHex;
+            LinkedList<SHex> esPath = new LinkedList<SHex>();
+            if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT) ){
+                foreach( SHex cesHex in esPath ){ 
+					    ways_sum += getPoint(cesHex.x,cesHex.y);
+                }
+            }
+         }
+	    waytower.release();
+        }
+        // The score has a floor of 1, so hexes that cannot be built on, or lie on no path, still
+        // score 1 and never 0.
+        if( ways_sum < 1 )
+           ways_sum=1;
+        map_way[i,j]=ways_sum;
+        writer.Write(map_way[i,j]+" ");
+      }
+	  }
+      writer.WriteLine();
+      writer.Write( "="+best_point+" "+x1+"x"+y1 );
+      writer.Close();    
+    }
+    /// <summary>
+    /// For each candidate hex: place a probe tower, trace the current wave's path around it, weight
+    /// that path, then score how much of it the existing towers cover.
+    /// </summary>
+    void check_ways2(){
+      SHex hex, hex2;
+      System.IO.StreamWriter writer = new System.IO.StreamWriter ("way.txt", false);     
+      for( int i=0; i<l_x; i++){
+        for( int j=0; j<l_y; j++){
+            if( i%2==1 && j==l_y-1 )
+                continue;  
+            // map is cleared for every candidate, because each probe placement gives a different
+            // path.
+            for(int i1=0;i1<14;i1++)
+                for(int j1=0;j1<7;j1++)
+                    map[i1,j1]=0f;
+            hex2.x = i;
+            hex2.y = j;
+            if( j == 0 )
+                writer.WriteLine();
+            CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+            float ways_sum=0f;
+	    if( level.isCanBuild( hex2, waytower ) )
+        {
+            waytower.setPosite2( level.getGrid().fromHex( hex2 ) );
+            // Activating the probe blocks its hex, so calcPath below routes around it; it is
+            // released before the next candidate.
+            waytower.activate();
+		    int wavenm=0;
+		    // getCurWave can be negative before the first wave, and then wave 0 is used.
+		    if( level.getWavesMgr().getCurWave() >=0 ){
+			    wavenm = level.getWavesMgr().getCurWave();
+		    }
+            hex = level.getData().waves[wavenm].subWaves[0].startHex;           
+			    LinkedList<SHex> esPath = new LinkedList<SHex>();
+                if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT) ){
+					// Weights favour the start of the path: (10+ps)/10 gives 2.0, 1.9, 1.8 and so
+					// on, and once ps reaches 1 every further hex gets 1.1.
+					float ps=10f;
+                    foreach( SHex cesHex in esPath ){ 
+                                setPoint(cesHex.x,cesHex.y, (10+ps)/10 );
+								if( ps > 1 )
+									ps-=1;
+                    }
+                }
+			 ways_sum=0f;
+			 CTower tw; 
+			 foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+                tw = (CTower)p;
+				if( tw.isReleased() == false ){
+            // Each live tower adds its neighbour sum and also its own hex plus the surrounding
+            // ring, so hexes near a tower count twice.
+            ways_sum += getPoint(tw.getHexX(),tw.getHexY());
+			for( int i1=0; i1<l_x; i1++){
+            for( int j1=0; j1<l_y; j1++){
+            if( i1%2==1 && j1==l_y-1 )
+                continue;
+            SHex chw, chw1;
+            chw1.x = i1;
+            chw1.y = j1;
+			chw.x = tw.getHexX();
+			chw.y = tw.getHexY();
+			if( getDist(chw,chw1) < 1.5f )
+				ways_sum+=map[i1,j1];
+			}
+			}
+				}
+			}
+             waytower.release();
+        }    
+        if( ways_sum < 1 )
+           ways_sum=1;
+        map_way[i,j]=ways_sum;
+        writer.Write(map_way[i,j]+" ");
+      }
+	  }
+      writer.Close();
+    }
+    /// <summary>
+    /// Sets best_way to the path length of the wave just before the current one; it only prints and
+    /// counts other waves.
+    /// </summary>
+    void check_waves(){
+        int wavecount = 0;
+        float wlastway = 0;
+        for( wavecount=0; wavecount<level.getData().waves.Length; wavecount++){
+            SHex hex = level.getData().waves[wavecount].subWaves[0].startHex;
+            MonoBehaviour.print( "N= "+wavecount.ToString()+" "+"from "+hex.ToString()+ " to "+level.getCupHex().ToString()  );
+            if( level.getWavesMgr().getCurWave() <= wavecount ){
+                wlastway=0.25f;
+                if( wavecount==level.getWavesMgr().getCurWave()-1 )
+                        wlastway=1;
+                LinkedList<SHex> esPath = new LinkedList<SHex>();
+                string sf = string.Empty;
+                if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT ) ){
+                    int s=0;
+                    foreach( SHex cesHex in esPath ){ s++;}
+                    if( s < 1 ) s=1;
+                    if( wlastway==1 )
+                        best_way=s;
+                    sf+="\n";
+                }
+                MonoBehaviour.print( sf );
+            }
+        }
+        MonoBehaviour.print( "WN="+wavecount.ToString()+"\n" );
+    }
+    /// <summary>
+    /// Marks runs of consecutive path hexes in the same column with the run length so far (1, 2,
+    /// ...) in map_line; a change of column resets the count.
+    /// </summary>
+    void check_lines(){
+        int wavecount = 0;
+        float wlastway = 0;
+        for( wavecount=0; wavecount<level.getData().waves.Length; wavecount++){
+            SHex hex = level.getData().waves[wavecount].subWaves[0].startHex;
+            MonoBehaviour.print( "N= "+wavecount.ToString()+" "+"from "+hex.ToString()+ " to "+level.getCupHex().ToString()  );
+            if( level.getWavesMgr().getCurWave() <= wavecount ){
+                wlastway=0f;
+                if( wavecount==level.getWavesMgr().getCurWave()-1 )
+                        wlastway=1;
+                LinkedList<SHex> esPath = new LinkedList<SHex>();
+                string sf = string.Empty;
+                if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT ) ){
+                    int s=0;
+                    if( wlastway==1 )
+                        best_way=s;
+                    //old hex
+                            SHex oldHex;
+                            // Starts with oldHex equal to the first path hex, so the first element
+                            // never extends a run.
+                            LinkedListNode<SHex> esEntry = esPath.First;
+                            oldHex.x=esEntry.Value.x;
+                            oldHex.y=esEntry.Value.y;
+                            int cn=0;
+                    foreach( SHex cesHex in esPath ){ 
+                            sf+=cesHex.ToString()+"; ";
+                        if( cesHex.x==oldHex.x && Mathf.Abs(cesHex.y-oldHex.y)==1 ){
+                               cn++;
+                               map_line[cesHex.x,cesHex.y]=cn;
+                        }else
+                            cn=0;
+                        
+                        oldHex.x=cesHex.x;
+                        oldHex.y=cesHex.y;
+                    }
+                    sf+="\n";
+                }
+                MonoBehaviour.print( sf );
+            }
+        }
+        MonoBehaviour.print( "WN="+wavecount.ToString()+"\n" );
+    }
+	/// <summary>
+	/// Same scoring as check_ways2, but over all remaining waves; it also times iterations 0 to 2
+	/// with Time.time and returns the next iteration number.
+	/// </summary>
+	int ways_rec(int iter){
+      SHex hex, hex2;
+      System.IO.StreamWriter writer = new System.IO.StreamWriter ("way.txt", false);
+	  if( iter==0 )
+			t1 = Time.time;
+      for( int i=0; i<l_x; i++){
+        for( int j=0; j<l_y; j++){
+            if( i%2==1 && j==l_y-1 )
+                continue;  
+            for(int i1=0;i1<14;i1++)
+                for(int j1=0;j1<7;j1++)
+                    map[i1,j1]=0f;
+            hex2.x = i;
+            hex2.y = j;
+            if( j == 0 )
+                writer.WriteLine();
+            CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+            float ways_sum=0f;
+	    if( level.isCanBuild( hex2, waytower ) )
+        {
+            waytower.setPosite2( level.getGrid().fromHex( hex2 ) );
+            waytower.activate();
+        for( int wavecount=0; wavecount<level.getData().waves.Length; wavecount++)
+         if( level.getWavesMgr().getCurWave() <= wavecount ){
+            hex = level.getData().waves[wavecount].subWaves[0].startHex;
+            LinkedList<SHex> esPath = new LinkedList<SHex>();
+                if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT) ){
+					float ps=10f;
+                    foreach( SHex cesHex in esPath ){ 
+                                setPoint(cesHex.x,cesHex.y, (10+ps)/10 );
+								if( ps > 1 )
+									ps-=1;
+                    }
+            }
+         }
+			 ways_sum=0f;
+			 CTower tw; 
+			 foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+                tw = (CTower)p;
+				if( tw.isReleased() == false ){
+            ways_sum += getPoint(tw.getHexX(),tw.getHexY());
+			for( int i1=0; i1<l_x; i1++){
+            for( int j1=0; j1<l_y; j1++){
+            if( i1%2==1 && j1==l_y-1 )
+                continue;
+            SHex chw, chw1;
+            chw1.x = i1;
+            chw1.y = j1;
+			chw.x = tw.getHexX();
+			chw.y = tw.getHexY();
+			if( getDist(chw,chw1) < 1.5f )
+				ways_sum+=map[i1,j1];
+			}
+			}
+				}
+			}
+	    waytower.release();
+        }
+        if( ways_sum < 1 )
+           ways_sum=1;
+        map_way[i,j]=ways_sum;
+        writer.Write(map_way[i,j]+" ");
+      }
+	  }
+	  if( iter==2 ){
+			t2 = Time.time-t1;
+          writer.WriteLine();
+          }
+      writer.WriteLine(t2.ToString());
+	  writer.Close();
+	  return iter+1;
+    }
+	/// <summary>
+	/// Counts, for each live tower, the wave-0 path hexes within its radius and adds these counts
+	/// up; each path hex marks map with 1.
+	/// </summary>
+	float calc_dpm(){
+      SHex hex;
+	    int wavecount=0;
+      float ways_sum=0f;
+      hex = level.getData().waves[wavecount].subWaves[0].startHex;
+            MonoBehaviour.print( "N= "+wavecount.ToString()+" "+"from "+hex.ToString()+ " to "+level.getCupHex().ToString()  );
+            LinkedList<SHex> esPath = new LinkedList<SHex>();
+                string sf = string.Empty;
+                if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT ) ){
+                    foreach( SHex cesHex in esPath ){ 
+                    setPoint(cesHex.x,cesHex.y,1);
+                    }
+                    sf+="\n";
+                }
+                MonoBehaviour.print( sf );
+		CTower tw; 
+		foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+                tw = (CTower)p;
+                float tower_sum=0f;
+				if( tw.isReleased() == false ){
+			for( int i1=0; i1<l_x; i1++){
+            for( int j1=0; j1<l_y; j1++){
+            if( i1%2==1 && j1==l_y-1 )
+                continue;
+            SHex chw, chw1;
+            chw1.x = i1;
+            chw1.y = j1;
+			chw.x = tw.getHexX();
+			chw.y = tw.getHexY();
+			if( getDist(chw,chw1) < tw.getRadius() )
+				tower_sum+=map[i1,j1];
+			}
+			}
+            ways_sum += tower_sum;
+				}
+			}
+		MonoBehaviour.print ( "hp="+ways_sum.ToString() );
+		return ways_sum;
+    }
+	/// <summary>
+	/// Applies the editor fields to wave 0's first two subwaves and runs that wave in the sandbox,
+	/// printing the lives left.
+	/// </summary>
+	void calcWave()
+	{
+            // Convert throws on text that is not a number, and that exception is not caught here.
+            wn = ((int)System.Convert.ToInt32( sh ));
+            wdt = ((float)System.Convert.ToDouble( sh2 ));
+			wn2 = ((int)System.Convert.ToInt32( s2h ));
+            wdt2 = ((float)System.Convert.ToDouble( s2h2 ));
+    		// An unknown type name leaves the subwave's creep type unchanged.
+    		if( sh4 == "simple" ){
+                level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
+                level.getData().waves[0].subWaves[0].creepData = "simple_creep";
+        	}else if( sh4 == "fast" ){
+                    level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
+                    level.getData().waves[0].subWaves[0].creepData = "fast_creep";
+        	}else if( sh4 == "heavy" ){
+                    level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
+                    level.getData().waves[0].subWaves[0].creepData = "heavy_creep";
+        	}else if( sh4 == "direct" ){
+                    level.getData().waves[0].subWaves[0].creepType = (typeof(CDirectAccelCreep));
+                    level.getData().waves[0].subWaves[0].creepData = "direct_accel_creep";
+            }
+			if( s2h4 == "simple" ){
+                level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
+                level.getData().waves[0].subWaves[1].creepData = "simple_creep";
+        	}else if( s2h4 == "fast" ){
+                    level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
+                    level.getData().waves[0].subWaves[1].creepData = "fast_creep";
+        	}else if( s2h4 == "heavy" ){
+                    level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
+                    level.getData().waves[0].subWaves[1].creepData = "heavy_creep";
+        	}else if( s2h4 == "direct" ){
+                    level.getData().waves[0].subWaves[1].creepType = (typeof(CDirectAccelCreep));
+                    level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
+            }
+            level.getData().waves[0].subWaves[0].count = wn;
+            level.getData().waves[0].subWaves[0].creepTime = wdt;
+			level.getData().waves[0].subWaves[1].count = wn2;
+            level.getData().waves[0].subWaves[1].creepTime = wdt2;
+    		level.getData().waves[0].subWaves[1].pauseTime = wp2;
+			// The second subwave starts from the same hex as the first.
+			level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
+            int s=sandboxProcess(0.03f,level.getData().waves[0]);
+            MonoBehaviour.print( "hp="+s.ToString()+"\n" );
+    }
+    /// <summary>
+    /// Replays a logged build; knd keeps the leading space from the log, and gold is taken only if
+    /// the build can go ahead.
+    /// </summary>
+    private void BT(int x, int y, string knd){
+          SHex hex;
+          hex.x = x;
+          hex.y = y;
+          MonoBehaviour.print( "T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
+          if( knd==" active_tower")
+      {
+          CQueueActiveTower tower = new CQueueActiveTower(level, "active_tower");
+          if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
+              level.changeGold( -tower.getGold() );
+              tower.setPosite2( level.getGrid().fromHex( hex ) );
+              tower.activate();
+          }else
+              tower.release();
+      }
+      if( knd==" splash_tower")
+      {
+          CSimpleExTower tower = new CSimpleExTower(level, "splash_tower");
+          if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
+              level.changeGold( -tower.getGold() );
+              tower.setPosite2( level.getGrid().fromHex( hex ) );
+              tower.activate();
+          }else
+              tower.release();
+      }
+      if( knd==" passive_tower")
+      {
+          CQueuePassiveTower tower = new CQueuePassiveTower(level, "passive_tower");
+          if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
+              level.changeGold( -tower.getGold() );
+              tower.setPosite2( level.getGrid().fromHex( hex ) );
+              tower.activate();
+          }else
+              tower.release();
+      }
+      if( knd==" kick_tower")
+      {
+          CKickTower tower = new CKickTower(level, "kick_tower");
+          if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
+              level.changeGold( -tower.getGold() );
+              tower.setPosite2( level.getGrid().fromHex( hex ) );
+              tower.activate();
+          }else
+              tower.release();
+      }
+    }
+    /// <summary>
+    /// action() runs every 0.1 s but moments are whole seconds, so the moment2 check keeps a logged
+    /// upgrade from being repeated on every tick of the same second.
+    /// </summary>
+    private void UT(int x, int y){
+          SHex hex;
+          hex.x = x;
+          hex.y = y;
+	      if( moment1!=moment2 ){
+              MonoBehaviour.print( "U="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
+              CTower tw; 
+              foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+                tw = (CTower)p;
+                // Every matching upgradable tower is upgraded if there is gold for it.
+                if( tw.getHex() == hex )
+ 	            if( tw.isUpgradable() && level.isHaveGold(tw.getUpgradeGold()) )
+                {
+                        level.changeGold( -tw.getUpgradeGold() );
+                        tw.upgrade();
+                }
+              }
+          }
+          moment2 = moment1;
+    }
+    /// <summary>
+    /// In replay mode it runs the logged action for the current second; otherwise it builds at the
+    /// spot chosen on the previous tick, then rescores the grid.
+    /// </summary>
+    private void action(){
+        SHex hex;
+        hex.x = x1;
+        hex.y = y1;
+        if( t0==null ){
+            t0 = new CStaticText( level.getScene().getFont1() );
+        }
+        if( replay ){
+            // Level time at or above the length of time_log would index past its end.
+            moment1=(int)level.getTime();
+          if( time_log[moment1].action1 > 0 ){
+          if( time_log[moment1].action1 == 1 ){
+              BT( time_log[moment1].x, time_log[moment1].y, time_log[moment1].kind );
+          }
+          if( time_log[moment1].action1 == 2 )
+          {
+              UT( time_log[moment1].x, time_log[moment1].y );
+          }
+          if( time_log[moment1].action1 == 4 ){
+              level.getWavesMgr().shiftTime();
+          }
+          if( time_log[moment1].action1 == 5 ){
+              if( time_log[moment1].kind == " 1x" )
+                        level.setScale(1);
+              if( time_log[moment1].kind == " 2x" )
+                        level.setScale(2);
+              if( time_log[moment1].kind == " 4x" )
+                        level.setScale(4);
+                           
+                      // Both the time-scale and begin-wave records shift the wave timer.
+                      level.getWavesMgr().shiftTime();
+          }
+          }
+        } else {
+	    // Builds at (x1,y1) before the maps are reset, so the spot used here is the one picked on
+	    // the previous tick.
+	    if( best_way > 0 && mode == 0 ){
+          CQueueActiveTower tower = new CQueueActiveTower(level, "active_tower");
+          if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
+              level.changeGold( -tower.getGold() );
+              tower.setPosite2( level.getGrid().fromHex( hex ) );
+              tower.activate();
+          }else
+              tower.release();
+	    }
+          // All maps and best values are cleared each tick so that scores from the last board
+          // layout do not carry over.
+          for( int i=0; i<14; i++)
+          for( int j=0; j<7; j++){ 
+            map[i,j]=0;
+            map_way[i,j]=0;
+			map_line[i,j]=0;            
+          }
+          best_point=0; best_way=0;
+          MonoBehaviour.print("wave "+level.getWavesMgr().getCurWave().ToString()+" ");
+          MonoBehaviour.print("Creeps move\n");
+          // Order matters: map_way must be filled before the labels are drawn and before
+          // find_best_way picks x1,y1.
+          check_ways2();
+          set_hex_text();
+          CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
+          find_best_way();
+          MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+            if( mode == 0 ){
+                upgrade_and_sell();
+                
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+///-----------------///
+///   Класс таймера
+///-----------------///
+public static class Timer
+{
+	public static float		delta;
+	public static float		time;
+	private static float	manual;
+	
+	static Timer()
+	{
+		delta  = 1000 / 30f;
+		manual = 0;
+	}
+	
+	public static void	update()
+	{
+		if (manual <= 0)
+		{
+			delta = Time.deltaTime;
+		}
+		else
+		{
+			delta = manual;
+		}
+		time = Time.time;
+	}
+	
+	public static void	enableManual(float _delta)
+	{
+		manual	= delta;
+		delta	= _delta;
+	}
+	
+	public static void	disableManual()
+	{
+		delta	= manual;
+		manual	= 0;
+	}
+}
