@@ -406,7 +406,7 @@ public class CCreep : CGridParty
                 {
                     state = preFreezeState;
 
-                    CSnowball snowball = new CSnowball(getLevel());
+                    CSnowball snowball = new CSnowball(getLevel(), "snowball");
                     snowball.activate();
                     snowball.setPosite(getPosite());
                     snowball.melt();
@@ -581,7 +581,7 @@ public class CCreep : CGridParty
         {
             getLevel().onCreepKill();
 
-            CGoldEffect goldEffect = new CGoldEffect(getLevel());
+            CGoldEffect goldEffect = new CGoldEffect(getLevel(), "gold_effect");
             goldEffect.setTarget(this);
             goldEffect.activate();
         }

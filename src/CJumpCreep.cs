@@ -32,7 +32,7 @@ public class CJumpCreep : CKickCreep
   public override void process()
   {
     base.process();
-    if (state == E_CCREEP_STATE.WALK2) {
+    if (state == E_STATE.JUMP) {
       if (jumpState == E_JUMP_STATE.WAIT_START) {
         if (getCurAnimFrame() >= getData<CJumpCreepData>().startJumpFrame) {
           jumpState = E_JUMP_STATE.WAIT_END;
@@ -67,7 +67,7 @@ public class CJumpCreep : CKickCreep
   public override bool attack(float damage, CShell shell)
   {
     // While jumping, arc and bowling shells miss entirely and other damage is cut to a third.
-    if (state == E_CCREEP_STATE.WALK2) {
+    if (state == E_STATE.JUMP) {
       if (shell != null && (shell.GetType() == typeof(CArcShell) || 
           shell.GetType() == typeof(CBowlingShell))) {
         return false;
@@ -112,7 +112,7 @@ public class CJumpCreep : CKickCreep
     if (closeHex) {
       jumpState = E_JUMP_STATE.WAIT_START;
       targetPosite = getGrid().fromHex(path.First.Value);
-      state = E_CCREEP_STATE.WALK2;
+      state = E_STATE.JUMP;
       rotateAnim(jumpAnimIndex, Utils.calcAngleDeg(getPosite2(), targetPosite));
       playAnim();
       // The jumped-to hex is consumed from the path here, since the base onTarget is not called

@@ -73,7 +73,6 @@ public class Fwk
 			console = new CReleaseConsole();
 		}
 		
-		console = new CReleaseConsole();
 
 		// 8. Statistics
 		stats = new CStatistics();

@@ -183,8 +183,11 @@ using System.IO;
 		#endregion
 			
 		#region PLATFORM 
-			// Is always ANDROID whatever the runtime platform.
-			curPlatform = E_PLATFORM.ANDROID;
+			// Follows the runtime platform; players without a branch of their own count as PC.
+			if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) curPlatform = E_PLATFORM.EDITOR;
+			else if (Application.platform == RuntimePlatform.Android) curPlatform = E_PLATFORM.ANDROID;
+			else if (Application.platform == RuntimePlatform.IPhonePlayer) curPlatform = E_PLATFORM.IOS;
+			else curPlatform = E_PLATFORM.PC;
 			if (Application.platform == RuntimePlatform.WindowsWebPlayer || 
 				Application.platform == RuntimePlatform.OSXWebPlayer) {
 				// Web players have no cache. cachePath is then empty, and correctPath still runs

@@ -177,7 +177,9 @@ public static class Plugins
 				appReceiver				= new CAppReceiver();
 				chartboost				= new CWebChartboost();
 				adMob					= new CWebAdMob();
+				odnoclassniki			= new CWebOdnoclassniki();
 				androidShowMessage		= new CWebAndroidShowMessage();
+				vungle					= new CWebVungle();
 			}
 		}
 		catch (System.Exception exp)

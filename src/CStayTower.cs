@@ -1,0 +1,19 @@
+/// <summary>
+/// A liftable tower that stands in its stay animation between its actions.
+/// </summary>
+public class CStayTower : CBlockTower
+{
+	public CStayTower(CLevel _level, string dataName) : base(_level, dataName)
+	{
+		makeStay();
+	}
+
+	/// <summary>
+	/// Back to the looped stay animation; the facing is kept.
+	/// </summary>
+	protected void makeStay()
+	{
+		setAnim(getData<CStayTowerData>().stayAnim);
+		playAnim(true);
+	}
+}

@@ -1,0 +1,13 @@
+
+/// <summary>
+/// Kind of a log or console record.
+/// </summary>
+public enum E_RECORD
+{
+	ERROR,
+	WARNING,
+	MESSAGE,
+	DEBUGLE,
+	EXCEPTION,
+	INPUT,
+}

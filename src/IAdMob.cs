@@ -1,0 +1,4 @@
+public interface IAdMob {
+	void release();
+	void request(string appId);
+}

@@ -1,0 +1,4 @@
+public interface IAndroidShowMessage {
+	void release();
+	void showMessage();
+}
