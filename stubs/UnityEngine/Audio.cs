@@ -5,7 +5,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+	public enum AudioVelocityUpdateMode { Auto, Fixed }
 
 	public class AudioClip : Object
 	{

@@ -2,7 +2,7 @@
 // one gets OnPostRender each frame.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
 	public struct Touch
 	{
@@ -28,8 +28,5 @@ namespace UnityEngine
 
 		public static bool GetKeyDown (KeyCode key) { return down.Contains (key); }
 		public static bool GetKeyUp (KeyCode key) { return up.Contains (key); }
-		public static bool GetMouseButton (int button) { return button == 0 && mouseHeld; }
-		public static bool GetMouseButtonDown (int button) { return button == 0 && down.Contains (KeyCode.Mouse0); }
-		public static bool GetMouseButtonUp (int button) { return button == 0 && up.Contains (KeyCode.Mouse0); }
 	}
 }

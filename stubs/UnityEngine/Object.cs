@@ -68,7 +68,6 @@ namespace UnityEngine
 		public Transform transform { get; } = new Transform ();
 
 		public GameObject (string name) { this.name = name; }
-		public GameObject () : this ("New Game Object") { }
 
 		public T AddComponent<T> () where T : Component
 		{

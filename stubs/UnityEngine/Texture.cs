@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine): textures. A Texture2D keeps its size and pixels
 // (y = 0 is the bottom row, as in Unity). PNG images are decoded for real (8-bit depth, no
-// interlace; other PNGs and non-PNG data give Unity's 8x8 "not an image" texture).
+// interlace); a JPEG gets its size from its header and opaque white pixels; anything else gives
+// Unity's 8x8 "not an image" texture.
 // ReadPixels reads the screen, and nothing is ever rendered here: it reads the main camera's
 // clear colour (black with no camera). (Its only reader, CGame.checkTexturesCrash, runs on
 // Android only.)
@@ -10,9 +11,9 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+	public enum TextureFormat { ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 
 	public class Texture : Object
 	{
@@ -79,7 +80,7 @@ namespace UnityEngine
 		{
 			Color[] img = null;
 			int w = 0, h = 0;
-			try { img = decodePng (data, out w, out h); } catch (Exception) { }
+			try { img = decodePng (data, out w, out h) ?? jpeg (data, out w, out h); } catch (Exception) { }
 			if (img == null) {
 				resize (8, 8);
 				return false;
@@ -152,6 +153,24 @@ namespace UnityEngine
 			byte[] c = new byte[4];
 			putInt (c, 0, (int) ~crc);
 			s.Write (c);
+		}
+
+		// Opaque white pixels of a JPEG's size (from its SOF marker), or null.
+		private static Color[] jpeg (byte[] d, out int w, out int h)
+		{
+			w = h = 0;
+			if (d == null || d.Length < 4 || d[0] != 0xff || d[1] != 0xd8) return null;
+			for (int at = 2; at + 9 < d.Length; at += 2 + (d[at + 2] << 8 | d[at + 3])) {
+				if (d[at] != 0xff) return null;
+				if (d[at + 1] >= 0xc0 && d[at + 1] <= 0xc3) {
+					h = d[at + 5] << 8 | d[at + 6];
+					w = d[at + 7] << 8 | d[at + 8];
+					Color[] res = new Color[w * h];
+					Array.Fill (res, Color.white);
+					return res;
+				}
+			}
+			return null;
 		}
 
 		// Decodes a PNG of 8-bit depth (grey, RGB, palette, grey+alpha, RGBA), or returns null.

@@ -54,8 +54,6 @@ namespace UnityEngine
 
 		public Quaternion (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public static Quaternion identity { get { return new Quaternion (0, 0, 0, 1); } }
-
 		// Unity's order: z, then x, then y (degrees).
 		public static Quaternion Euler (float ex, float ey, float ez)
 		{

@@ -30,9 +30,7 @@ namespace UnityEngine
 		// A new texture on each access, as in Unity; 8x8 when the bytes are not an image.
 		public Texture2D texture { get { return Texture2D.fromImage (bytes, Path.GetFileNameWithoutExtension (url)); } }
 
-		public AudioClip audioClip { get { return GetAudioClip (true); } }
-
-		public AudioClip GetAudioClip (bool threeD) { return AudioClip.fromBytes (bytes ?? new byte[0], Path.GetFileNameWithoutExtension (url)); }
+		public AudioClip audioClip { get { return AudioClip.fromBytes (bytes ?? new byte[0], Path.GetFileNameWithoutExtension (url)); } }
 
 		public void Dispose () { }
 	}
