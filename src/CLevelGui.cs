@@ -63,6 +63,8 @@ public class CLevelGui : CObject, IActionsReceiver, ITouchHierarchi, IEmptyTouch
 		bonuses = new CBonusesGui(this);
 
 		Fwk.getTouch().reg((IEmptyTouched)this);
+		// The values get their texts here, before the first draw.
+		process();
 	}
 
 	public override void release()

@@ -43,8 +43,8 @@ public class CObject3D : CObject
 
 	public void setPosite(Vector3 newPosite)
 	{
-		onChangePosite(ref newPosite);
 		posite = newPosite;
+		onChangePosite(ref posite);
 	}
 
 	public void setPosite(float x, float y, float z)
@@ -112,8 +112,8 @@ public class CObject3D : CObject
 
 	public void setScale(Vector3 newScale)
 	{
-		onChangeScale(ref newScale);
 		scale = newScale;
+		onChangeScale(ref scale);
 	}
 
 	// z is kept.
