@@ -35,7 +35,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 		freeze = -1;
 		count = 0;
 
-		// A column on the right side, from the bottom up, 100 pixels apart.
+		// A column on the right side, from the bottom up, 84 pixels apart: all six fit under the HUD.
 		for (int i = 0; i < all.Length; i++)
 		{
 			if (!gui.getScene().getMgr().getStore().getUnlockedBonuses().Contains(all[i].dataName))
@@ -46,7 +46,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 			datas[count] = all[i];
 			buttons[count] = new CBonusButton(gui.getLevel(), all[i].type, data.specs, this, count, -1, data.iconFrame);
 			buttons[count].setCamera(gui.getScene().getGuiCamera());
-			buttons[count].setPosite(Render.getWidth() - 60f - buttons[count].getCenterX(), 160f + 100f * count - buttons[count].getCenterY(), Z);
+			buttons[count].setPosite(Render.getWidth() - 60f - buttons[count].getCenterX(), 100f + 84f * count - buttons[count].getCenterY(), Z);
 			buttons[count].enableTouch();
 
 			if (all[i].type == typeof(CFreezeBonus))
@@ -54,7 +54,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 				freeze = count;
 				btnAuto = new CButton(CMenuScene.SCENES_BIN, CMenuScene.SCENES_PNG, DB.SELECT_SND, null, this, ACTION_AUTO, -1, 30, 30, 30);
 				btnAuto.setCamera(gui.getScene().getGuiCamera());
-				btnAuto.setPosite(Render.getWidth() - 120f - btnAuto.getCenterX(), 160f + 100f * count - btnAuto.getCenterY(), Z);
+				btnAuto.setPosite(Render.getWidth() - 120f - btnAuto.getCenterX(), 100f + 84f * count - btnAuto.getCenterY(), Z);
 				btnAuto.enableTouch();
 				setAutoFrame();
 			}

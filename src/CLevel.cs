@@ -102,10 +102,10 @@ public class CLevel : CObject, IActionsReceiver
 	private int stars;
 	/// <summary>
 	/// begun: a real play has started (store and collector know it); real: the current process call
-	/// is not a sandbox run.
+	/// is not a sandbox run (true before the first, so panels shown at the start add their tutorials).
 	/// </summary>
 	private bool begun;
-	private bool real;
+	private bool real = true;
 
 	public CLevel(CLevelScene _scene, string _name, Stream stream)
 	{

@@ -72,11 +72,12 @@ public static class DB
 	public const string AUDITORY_BAD_SND = "sounds/crowd_bad.wav";
 
 	// Depth layers (z of the plain graphics; nearer is lower). Ground marks lie behind every standing
-	// party, whose depth is its y; effects lie in front of everything.
+	// party, whose depth is y * 0.001 (front graphics); effects lie in front of everything. CAuditory
+	// also hands LAYER_PODIUM to its chairs and viewers, where z is a height: keep it about a pixel.
 	public const float LAYER_EFFECTS = -100f;
-	public const float LAYER_TIMER = 4999f;
-	public const float LAYER_TRAJECTORY = 5000f;
-	public const float LAYER_PODIUM = 6000f;
+	public const float LAYER_TIMER = 1.1f;
+	public const float LAYER_TRAJECTORY = 1.2f;
+	public const float LAYER_PODIUM = 1.3f;
 
 	public static readonly Color GOLD_COLOR = new Color(1f, 0.85f, 0f, 1f);
 

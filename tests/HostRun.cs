@@ -17,6 +17,8 @@ public class HostRun
 		while (!Directory.Exists(Path.Combine(source, "Assets", "StreamingAssets"))) source = Path.GetDirectoryName(source);
 		root = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		copy(Path.Combine(source, "Assets"), Path.Combine(root, "Assets"));
+		// The config points the banner at stubs/banner, relative to the working folder.
+		copy(Path.Combine(source, "stubs", "banner"), Path.Combine(root, "stubs", "banner"));
 		if (prepare != null) prepare(Path.Combine(root, "Assets", "StreamingAssets"));
 	}
 

@@ -1,0 +1,85 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+/// <summary>
+/// A match of level 1 played through the host by a new player: the tower intro panel, build, the
+/// upgrader, sell, win and loss as the end panel and store.dat show them.
+/// </summary>
+public class MatchTests
+{
+	// New player: GameCenter and connection dialogs, the intro comic, Play, the episode comic, then
+	// the level loads and opens the active tower's intro panel, closed by its cross.
+	internal static string toLevelOne()
+	{
+		StringBuilder s = new StringBuilder("wait 2\nclick 480 373\nwait 0.5\nclick 415 297\nwait 0.5\n");
+		for (int i = 0; i < 17; i++) s.Append("click 100 100\nwait 0.2\n");
+		s.Append("wait 2\nclick 490 392\nwait 2\n");
+		for (int i = 0; i < 10; i++) s.Append("click 100 100\nwait 0.3\n");
+		return s.Append("wait 8\nclick 768 508\nwait 0.5\n").ToString();
+	}
+
+	// The screen blocks printed by `screen`, in order: CGame.onPostRender's image is the last thing
+	// every frame draws.
+	internal static string[] screens(string output)
+	{
+		return output.Split("PROCESS")[1].Split("mesh ? (320,640 512x128)");
+	}
+
+	// Level record i of store.dat: locked, stars, score, replays (CStore.save's layout).
+	internal static int[] levelRecord(string path, int i)
+	{
+		using (BinaryReader r = new BinaryReader(File.OpenRead(path))) {
+			r.ReadBytes(4 + 4 + 2 + 4 + 2 + 8);
+			for (int l = 0; l < 3; l++)
+				for (int n = r.ReadInt32(); n > 0; n--) r.ReadString();
+			r.ReadInt32();
+			r.ReadBytes(i * 21);
+			return new int[] { r.ReadBoolean() ? 1 : 0, r.ReadInt32(), r.ReadInt32(), r.ReadInt32() };
+		}
+	}
+
+	[Fact]
+	public void buildUpgraderSellAndWin()
+	{
+		HostRun run = new HostRun();
+		string[] s = screens(run.play(toLevelOne() +
+			"click 480 60\nclick 341 384\nwait 0.5\nscreen\n" +      // build on hex (4,4)
+			"click 341 384\nwait 0.3\nscreen\n" +                    // the upgrader: upgrade and sell
+			"click 391 444\nwait 0.5\nscreen\n" +                    // sell: 20 of its 40 back
+			"click 480 60\nclick 341 384\nclick 480 60\nclick 341 256\nwait 1\nscreen\n" +   // 100 - 40 + 20 buys two
+			"wait 50\nscreen\n"));
+
+		Assert.Contains("mesh active_tower (309,352 64x64)", s[0]);
+		Assert.Contains("mesh scenes (255,408 72x72)", s[1]);
+		Assert.Contains("mesh scenes (355,408 72x72)", s[1]);
+		Assert.DoesNotContain("active_tower", s[2]);
+		Assert.Contains("mesh spectacle", s[2]);
+		Assert.Contains("mesh active_tower (309,352 64x64)", s[3]);
+		Assert.Contains("mesh active_tower (309,224 64x64)", s[3]);
+		// The crowd sits at the top of the screen, not above it.
+		Assert.Contains("mesh sky (0,577 960x64)", s[3]);
+		Assert.DoesNotContain(s[3].Split('\n'), l => l.StartsWith("mesh viewer") && int.Parse(l.Split(',')[1].Split(' ')[0]) > 640);
+		// Won: the end panel with its three stars; the record has stars and level 2 is open.
+		Assert.Contains("mesh scenes (530,357 80x80)", s[4]);
+		Assert.True(levelRecord(run.savePath("store.dat"), 0)[1] > 0);
+		Assert.Equal(0, levelRecord(run.savePath("store.dat"), 1)[0]);
+	}
+
+	[Fact]
+	public void noTowersLoses()
+	{
+		HostRun run = new HostRun();
+		string[] s = screens(run.play(toLevelOne() + "wait 70\nscreen\n"));
+
+		// The lose panel: restart and menu only.
+		Assert.Contains("mesh scenes (360,253 240x70)", s[0]);
+		Assert.Contains("mesh scenes (360,170 240x70)", s[0]);
+		Assert.DoesNotContain("mesh scenes (360,87 240x70)", s[0]);
+		int[] record = levelRecord(run.savePath("store.dat"), 0);
+		Assert.Equal(0, record[1]);
+		Assert.Equal(1, record[3]);
+		Assert.Equal(1, levelRecord(run.savePath("store.dat"), 1)[0]);
+	}
+}
