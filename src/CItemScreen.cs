@@ -116,7 +116,9 @@ public class CItemScreen : CObject3D, IActionsReceiver, ITouchHierarchi
 		{
 			btnBuy.draw();
 			ticket.draw();
-			unlockText.draw();
+			// The unlock level is only written while the item can't be bought yet.
+			if (!btnBuy.isActiveEnabled())
+				unlockText.draw();
 		}
 	}
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -12,7 +11,7 @@ public class EditorTests
 	[Fact]
 	public void levelListOpensLevelWithBotTools()
 	{
-		HostRun run = new HostRun(twoSubWaves);
+		HostRun run = new HostRun();
 		run.config("editor_enabled", "1");
 
 		// The picker lists every level file (in the file system's order, so level1.lvl is looked up);
@@ -48,21 +47,5 @@ public class EditorTests
 		Assert.DoesNotContain("kick_tower", screens[2]);
 		Assert.Matches(@"hp=\d+", screens[3]);
 		Assert.Contains("window (35,65 890x510) Select file", screens[3]);
-	}
-
-	// Calc Wave sets two sub-waves of wave 0: level1.lvl gets a copy of its first one.
-	private static void twoSubWaves(string streamingAssets)
-	{
-		string path = Path.Combine(streamingAssets, "levels", "level1.lvl");
-		List<byte> bytes = new List<byte>(File.ReadAllBytes(path));
-		// Version and size, 7 + 6 cells a column pair, the cup, gold, lives, waves, wave 0's time.
-		int count = 12 + 7 * 13 + 8 + 12 + 4;
-		int start = count + 4;
-		int end = start + 20;
-		end += 1 + bytes[end];
-		end += 1 + bytes[end];
-		bytes.InsertRange(end, bytes.GetRange(start, end - start));
-		bytes[count] = 2;
-		File.WriteAllBytes(path, bytes.ToArray());
 	}
 }
