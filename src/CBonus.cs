@@ -23,11 +23,6 @@ public class CBonus
 		return level;
 	}
 
-	public CBonusData getData()
-	{
-		return (CBonusData)DB.getData(dataName);
-	}
-
 	public virtual void run()
 	{
 	}

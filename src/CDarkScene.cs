@@ -54,11 +54,6 @@ public class CDarkScene : CObject
 	{
 	}
 
-	public virtual bool isTouchEnabled()
-	{
-		return true;
-	}
-
 	public void drawDark(float z)
 	{
 		dark.setPositeZ(z);

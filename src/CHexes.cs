@@ -9,7 +9,6 @@ using UnityEngine;
 public class CHexes
 {
 	public const byte FREE = 0;
-	public const byte ROAD = 1;
 	public const byte ROCK = 2;
 
 	private const float HEX_LENGTH_960 = 64f;
@@ -33,7 +32,6 @@ public class CHexes
 	private byte[,] cells;
 	private bool[,] blocked;
 	private float[,] weights;
-	private bool weightsChanged;
 	private LinkedList<IGridParty>[,] partys;
 	private LinkedList<CTower> towers;
 
@@ -217,14 +215,12 @@ public class CHexes
 	}
 
 	/// <summary>
-	/// The tower's hex becomes unwalkable. update recomputes the WEIGHTS field now rather than at the
-	/// next weighted search.
+	/// The tower's hex becomes unwalkable. update recomputes the WEIGHTS field (every caller asks for it).
 	/// </summary>
 	public void block(CTower tower, bool update)
 	{
 		setBlocked(tower.getHex(), true);
 		towers.AddLast(tower);
-		weightsChanged = true;
 		if (update)
 		{
 			calcWeights();
@@ -235,7 +231,6 @@ public class CHexes
 	{
 		setBlocked(tower.getHex(), false);
 		towers.Remove(tower);
-		weightsChanged = true;
 		if (update)
 		{
 			calcWeights();
@@ -259,10 +254,6 @@ public class CHexes
 		if (!isHexExists(from) || !isHexExists(to))
 		{
 			return false;
-		}
-		if (mode == E_SEARCH.WEIGHTS && weightsChanged)
-		{
-			calcWeights();
 		}
 
 		float[,] cost = new float[countX, countY];
@@ -357,7 +348,6 @@ public class CHexes
 	/// </summary>
 	private void calcWeights()
 	{
-		weightsChanged = false;
 		for (int x = 0; x < countX; x++)
 		{
 			for (int y = 0; y < countY; y++)

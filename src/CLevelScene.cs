@@ -148,7 +148,7 @@ public class CLevelScene : CDarkScene
 			panel.draw();
 	}
 
-	public override bool isTouchEnabled()
+	public bool isTouchEnabled()
 	{
 		return modals.Count == 0 && !CMessage.isExists();
 	}

@@ -179,7 +179,7 @@ public class CMenuScene : CDarkScene, IActionsReceiver, ITouchHierarchi
 		}
 	}
 
-	public override bool isTouchEnabled()
+	public bool isTouchEnabled()
 	{
 		return msg == null;
 	}

@@ -105,11 +105,6 @@ public class CObject3D : CObject
 		return scale.y;
 	}
 
-	public float getScaleZ()
-	{
-		return scale.z;
-	}
-
 	public void setScale(Vector3 newScale)
 	{
 		scale = newScale;
@@ -125,11 +120,6 @@ public class CObject3D : CObject
 	public void setScaleX(float x)
 	{
 		setScale(new Vector3(x, scale.y, scale.z));
-	}
-
-	public void setScaleY(float y)
-	{
-		setScale(new Vector3(scale.x, y, scale.z));
 	}
 
 	public void setEqualScale(float s)
@@ -193,7 +183,6 @@ public class CObject3D : CObject
 
 	public float getSizeX() { return getSize().x; }
 	public float getSizeY() { return getSize().y; }
-	public float getSizeZ() { return getSize().z; }
 
 	public float getMinX() { return getMin().x; }
 	public float getMinY() { return getMin().y; }
@@ -205,5 +194,4 @@ public class CObject3D : CObject
 
 	public float getCenterX() { return getCenter().x; }
 	public float getCenterY() { return getCenter().y; }
-	public float getCenterZ() { return getCenter().z; }
 }

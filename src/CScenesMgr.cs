@@ -118,11 +118,6 @@ public class CScenesMgr : CObject
 		return lastType;
 	}
 
-	public CDarkScene getScene()
-	{
-		return scene;
-	}
-
 	public CGame getGame()
 	{
 		return game;

@@ -9,11 +9,11 @@ public class CStayTower : CBlockTower
 	}
 
 	/// <summary>
-	/// Back to the looped stay animation; the facing is kept.
+	/// Back to the looped stay animation (animation 0); the facing is kept.
 	/// </summary>
 	protected void makeStay()
 	{
-		setAnim(getData<CStayTowerData>().stayAnim);
+		setAnim(0);
 		playAnim(true);
 	}
 }

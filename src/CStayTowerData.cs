@@ -1,10 +1,8 @@
 /// <summary>
-/// Data of a tower with a stay animation, which is not read from the section.
+/// Data of a tower with a stay animation.
 /// </summary>
 public class CStayTowerData : CBlockTowerData
 {
-	public int stayAnim;
-
 	public CStayTowerData()
 	{
 	}

@@ -3,6 +3,4 @@
 /// </summary>
 public interface IGridParty : IParty
 {
-	SHex getHex();
-	bool isBuildBlock();
 }

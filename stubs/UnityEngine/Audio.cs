@@ -5,7 +5,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioVelocityUpdateMode { Auto, Fixed }
+	public enum AudioVelocityUpdateMode { Fixed }
 
 	public class AudioClip : Object
 	{

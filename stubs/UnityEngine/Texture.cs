@@ -12,7 +12,7 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	public enum TextureFormat { ARGB32 = 5 }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Clamp }
 	public enum FilterMode { Point, Bilinear }
 
 	public class Texture : Object

@@ -25,8 +25,6 @@ namespace UnityEngine
 			else error = "404 not found: " + path;
 		}
 
-		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString (bytes); } }
-
 		// A new texture on each access, as in Unity; 8x8 when the bytes are not an image.
 		public Texture2D texture { get { return Texture2D.fromImage (bytes, Path.GetFileNameWithoutExtension (url)); } }
 
