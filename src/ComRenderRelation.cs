@@ -41,8 +41,8 @@ public class ComRenderRelation : MonoBehaviour {
 	{
 		try {
 			// Relators run in insertion order; an exception from one skips the rest for this
-			// frame.
-			foreach( CRelator relator in callObjects ) relator.onPostRender();
+			// frame. A copy is walked, as a relator may leave post-render in its own call.
+			foreach( CRelator relator in new List<CRelator>( callObjects ) ) relator.onPostRender();
 		} catch( System.Exception e ){Fwk.makeException( e );}
 	}
 

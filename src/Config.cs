@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 
 // config.ini (Platform.getResourcesPath()/config.ini), Ini format, two sections; every key must be
@@ -82,7 +81,12 @@ public static class Config
 
 		try {
 
-			Dictionary<string, Dictionary<string, string>> ini = Ini.parseEx(File.ReadAllBytes(Platform.getResourcesPath() + "/" + FILE_NAME));
+			// Read through WWW as every resource is: on Android the file lies inside the package.
+			WWW www = new WWW(Platform.getWWWLocalPrefix() + Platform.getResourcesPath() + "/" + FILE_NAME);
+			while (!www.isDone) {}
+			if (www.error != null) throw new Exception(www.error);
+
+			Dictionary<string, Dictionary<string, string>> ini = Ini.parseEx(www.bytes);
 			Dictionary<string, string> cfg = ini["config"];
 			Dictionary<string, string> user = ini["user"];
 
