@@ -42,10 +42,10 @@ public class CComicsScene : CDarkScene
 
 	public override void process()
 	{
-		// The Back key skips the comic.
+		// The Back key skips the comic; a touch that answers a dialog turns no page.
 		if (Input.GetKeyDown(KeyCode.Escape))
 			page = comic.getAnimFramesCount(0);
-		else if (Fwk.getTouch().isDown())
+		else if (Fwk.getTouch().isDown() && !CGuiDialog.isExists())
 			page++;
 		else
 			return;

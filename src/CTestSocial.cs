@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Editor version: authenticate, reset and present show a dialog whose answer becomes the result
-/// polled through getResult; reports are only logged and succeed at once.
+/// polled through getResult (CANCEL only while authenticating, the one state where CSocialSender
+/// takes it); reports are only logged and succeed at once.
 /// </summary>
 public class CTestSocial : CRelator, ISocial {
 
@@ -48,7 +49,7 @@ public class CTestSocial : CRelator, ISocial {
 	}
 
 	public void authenticate() {
-		ask("GameCenter authenticate");
+		ask("GameCenter authenticate", true);
 		authenticating = true;
 	}
 
@@ -71,24 +72,24 @@ public class CTestSocial : CRelator, ISocial {
 	}
 
 	public void resetAllAchivs() {
-		ask("GameCenter reset all achievements");
+		ask("GameCenter reset all achievements", false);
 	}
 
 	public void presentAllAchivs() {
-		ask("GameCenter present all achievements");
+		ask("GameCenter present all achievements", false);
 	}
 
 	public void presentAllScores() {
-		ask("GameCenter present all scores");
+		ask("GameCenter present all scores", false);
 	}
 
-	private void ask(string text) {
+	private void ask(string text, bool canCancel) {
 		// A new request closes any open dialog, so only the latest request's answer is recorded.
 		if (dialog != null) {
 			dialog.release();
 		}
 
-		dialog = new CGuiDialog(text, "SUCCESS", "FAIL", "CANCEL");
+		dialog = canCancel ? new CGuiDialog(text, "SUCCESS", "FAIL", "CANCEL") : new CGuiDialog(text, "SUCCESS", "FAIL");
 		result = E_RESULT.NONE;
 		authenticating = false;
 	}

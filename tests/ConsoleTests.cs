@@ -10,8 +10,8 @@ public class ConsoleTests
 {
 	// The test plugins' dialogs at start (GameCenter authenticate, Check connection): SUCCESS.
 	public const string BOOT = "wait 2\nclick 480 373\nwait 0.5\nclick 415 297\nwait 0.5\n";
-	// A new player's one-page comic tapped away; the menu takes touches a few seconds later.
-	public const string TO_MENU = BOOT + "click 100 100\nwait 4\n";
+	// A new player's three-page comic tapped away; the menu takes touches a few seconds later.
+	public const string TO_MENU = BOOT + "click 100 100\nclick 100 100\nclick 100 100\nwait 4\n";
 	// The console's corner button (CLOSE at 10,10, 30x30) shows and hides it.
 	public const string CORNER = "click 20 20\nwait 0.2\n";
 

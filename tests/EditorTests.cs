@@ -15,10 +15,8 @@ public class EditorTests
 		run.config("editor_enabled", "1");
 
 		// The picker lists every level file (in the file system's order, so level1.lvl is looked up);
-		// a double touch on "../" lists the parent folder. The host runs OnGUI once a frame, and the
-		// picker skips the call after a hit (Unity's second call of that frame), so its release is
-		// seen only on the next touch: one between the two on "../".
-		string output = run.play("wait 1\nscreen\nclick 95 470\nclick 480 560\nclick 95 470\nwait 0.2\nscreen\nquit\n");
+		// a double touch on "../" lists the parent folder.
+		string output = run.play("wait 1\nscreen\nclick 95 470\nclick 95 470\nwait 0.2\nscreen\nquit\n");
 		Assert.Contains("window (35,65 890x510) Select file", output);
 		Assert.Equal(40, Regex.Matches(output, @"^label .* level\d+\.lvl$", RegexOptions.Multiline).Count);
 		Assert.Matches(@"label \(\d+,\d+ 320x50\) .*StreamingAssets\n(.*\n)*label .* levels\n", output);

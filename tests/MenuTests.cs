@@ -42,8 +42,14 @@ public class MenuTests
 			wait 0.5
 			click 56 584
 			wait 0.5
+			click 545 297
+			wait 0.5
+			click 480 230
+			wait 0.5
+			click 56 584
+			wait 0.5
 			screen
-			click 480 363
+			click 415 297
 			wait 0.5
 			key Escape
 			wait 0.5
@@ -53,7 +59,9 @@ public class MenuTests
 		");
 		Assert.Contains("label (365,188 230x40) Send e-mail", output);
 		Assert.Contains("OpenURL http://www.facebook.com/", output);
-		Assert.Contains("label (365,188 230x40) GameCenter present all achievements", output);
+		// Achievements open again after a FAIL (and its message); their dialog offers no CANCEL.
+		Assert.Contains("label (365,262 230x40) GameCenter present all achievements", output);
+		Assert.DoesNotContain("CANCEL", output.Substring(output.IndexOf("GameCenter present")));
 		// Yes to the exit question quits: the last screen is never drawn.
 		Assert.DoesNotContain("mesh", output.Substring(output.IndexOf("Chartboost showInterstitial")));
 
@@ -76,7 +84,7 @@ public class MenuTests
 			wait 0.5
 			click 376 230
 			wait 1
-			click 480 363
+			click 415 297
 			wait 0.5
 			click 360 257
 			wait 1

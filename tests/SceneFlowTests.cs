@@ -14,9 +14,8 @@ public class SceneFlowTests
 	public void newPlayerWinsLevelOneAndKeepsItAfterRestart()
 	{
 		HostRun run = new HostRun();
-		string script = BOOT + "screen\n";
-		for (int i = 0; i < 20; i++)
-			script += "click 100 100\nwait 0.2\n";
+		// The comic's three pages, a tap each: the dialogs' taps turn none.
+		string script = BOOT + "screen\nclick 100 100\nwait 0.2\nclick 100 100\nwait 0.2\nscreen\nclick 100 100\n";
 		// The menu, Episodes, level 1; the tower's intro closed, two towers beside the path.
 		script += "wait 2\nscreen\nclick 360 257\nwait 1\nscreen\nclick 154 371\nwait 12\nscreen\nclick 768 508\nwait 1\n" +
 			"click 480 60\nclick 341 384\nclick 480 60\nclick 341 256\nwait 45\nquit\n";
@@ -27,6 +26,9 @@ public class SceneFlowTests
 		int episodes = output.IndexOf("mesh country_back ");
 		int level = output.IndexOf("mesh cup ");
 		Assert.True(comic >= 0 && comic < menu && menu < episodes && episodes < level, output);
+		// Shown before the taps and after two of them; the menu only after the third.
+		Assert.Equal(2, output.Split("mesh comics1 ").Length - 1);
+		Assert.True(output.LastIndexOf("mesh comics1 ") < menu);
 		StoreRecord store = new StoreRecord(run.savePath("store.dat"));
 		Assert.True(store.stars[0] > 0 && !store.locked[1] && store.locked[2]);
 
