@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A fake cup on the free hex farthest from the cup that creeps can reach: they walk to it until it
-/// is dumped.
+/// A fake cup on the free hex farthest from the cup that creeps can reach, not a wave's start: they
+/// walk to it until it is dumped.
 /// </summary>
 public class CFakeBonus : CBonus
 {
@@ -25,6 +25,7 @@ public class CFakeBonus : CBonus
 			{
 				SHex hex = new SHex(x, y);
 				if (!grid.isBlocked(hex) && grid.getPartys(hex).Count == 0 && hex.getDistance(cup) > maxDistance &&
+					!getLevel().getWavesMgr().getStarts().Contains(hex) &&
 					grid.calcPath(cup, hex, new LinkedList<SHex>(), E_SEARCH.SIMPLE))
 				{
 					maxDistance = hex.getDistance(cup);

@@ -144,7 +144,9 @@ public class CItemPanel : CPanel, IActionsReceiver, ITouchHierarchi
 		if (btnBuy != null) {
 			btnBuy.draw();
 			ticket.draw();
-			unlockText.draw();
+			// The unlock level is only written while the item can't be bought yet.
+			if (!btnBuy.isActiveEnabled())
+				unlockText.draw();
 		}
 
 		if (msg != null)

@@ -81,7 +81,7 @@ public class CItemScreen : CObject3D, IActionsReceiver, ITouchHierarchi
 		// Before its level is reached the item cannot be bought.
 		if (shop.getScene().getMgr().getStore().getMaxLevel() < unlockLevel)
 		{
-			unlockText.setText(shop.getScene().getMgr().getText("unlock_level") + " " + unlockLevel);
+			unlockText.setText(shop.getScene().getMgr().getText("unlock_level") + " " + (unlockLevel + 1));
 			btnBuy.disableActive();
 		}
 

@@ -891,11 +891,12 @@ public class CLevel : CObject, IActionsReceiver
 		}
 	}
 
+	// A dying creep counts until its death has ended: a boss pays its kill only then.
 	private bool isCreepsAlive()
 	{
 		foreach (IParty party in getAllPartys())
 		{
-			if (party.getType() == E_PARTY.CREEP && !party.isReleased() && !((CCreep)party).isDied())
+			if (party.getType() == E_PARTY.CREEP && !party.isReleased())
 			{
 				return true;
 			}

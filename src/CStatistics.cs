@@ -1,8 +1,7 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Counts the video memory of the textures the game makes (4 bytes a pixel). Console: "videomem".
+/// Counts the video memory of the textures the game makes (4 bytes a pixel).
 /// </summary>
 public class CStatistics : CObject
 {
@@ -19,23 +18,5 @@ public class CStatistics : CObject
 	{
 		videoMem -= (long)tex.width * tex.height * 4;
 		--texturesCount;
-	}
-
-	public override void onConsoleHelp(LinkedList<string> helps)
-	{
-		addHelp(helps, "videomem", "textures count and video memory");
-	}
-
-	public override bool onConsole(CCommand cmd)
-	{
-		bool ret = base.onConsole(cmd);
-
-		if (cmd.isEqual("videomem")) {
-
-			message("textures: " + texturesCount + ", video memory: " + (videoMem / 1024) + " Kb");
-			return true;
-		}
-
-		return ret;
 	}
 }

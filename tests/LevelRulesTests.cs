@@ -17,13 +17,13 @@ public class LevelRulesTests
 		return new float[] { (960f - 28f * unit) / 2f + (3 * x + 2) * unit, 224f + (x % 2 == 0 ? 2 * y + 1 : 2 * y + 2) * 32f };
 	}
 
-	private static string at(int x, int y, float dx = 0, float dy = 0)
+	internal static string at(int x, int y, float dx = 0, float dy = 0)
 	{
 		return (int)(hex(x, y)[0] + dx) + " " + (int)(hex(x, y)[1] + dy);
 	}
 
 	// Builds the active tower (the only slot of a new player) on a hex.
-	private static string build(int x, int y) { return "click 480 60\nclick " + at(x, y) + "\nwait 0.3\n"; }
+	internal static string build(int x, int y) { return "click 480 60\nclick " + at(x, y) + "\nwait 0.3\n"; }
 
 	// Taps a tower, then the upgrader's sell button.
 	private static string sell(int x, int y) { return "click " + at(x, y) + "\nwait 0.3\nclick " + at(x, y, 50, 60) + "\nwait 0.5\n"; }
@@ -34,8 +34,8 @@ public class LevelRulesTests
 			Math.Abs(int.Parse(l.Split('(', ',')[1]) + 32 - hex(x, y)[0]) < 3 && Math.Abs(int.Parse(l.Split(',', ' ')[3]) + 32 - hex(x, y)[1]) < 3);
 	}
 
-	// waves: per wave a pause before its creeps and their count (simple creeps, 1.5 s apart).
-	private static HostRun level(int gold, int lifes, params (float pause, int count)[] waves)
+	// waves: per wave a pause before its creeps and their count (creeps of that data, 1.5 s apart).
+	internal static HostRun level(int gold, int lifes, string creep, params (float pause, int count)[] waves)
 	{
 		return new HostRun(streamingAssets => {
 			using (BinaryWriter bin = new BinaryWriter(File.Create(Path.Combine(streamingAssets, "levels", "level1.lvl")))) {
@@ -59,7 +59,7 @@ public class LevelRulesTests
 					bin.Write(1.5f);
 					bin.Write(w.count);
 					bin.Write("CCreep");
-					bin.Write("simple_creep");
+					bin.Write(creep);
 				}
 				bin.Write("");
 				bin.Write(0);
@@ -73,13 +73,13 @@ public class LevelRulesTests
 	{
 		// One creep, no tower: it walks to the cup. With 2 lifes the level is won with 1 left
 		// (2 stars, score 100 for the life); with 1 life it is lost.
-		HostRun run = level(0, 2, (3f, 1));
+		HostRun run = level(0, 2, "simple_creep", (3f, 1));
 		run.play(MatchTests.toLevelOne() + "wait 40\n");
 		int[] record = MatchTests.levelRecord(run.savePath("store.dat"), 0);
 		Assert.Equal(2, record[1]);
 		Assert.Equal(100, record[2]);
 
-		run = level(0, 1, (3f, 1));
+		run = level(0, 1, "simple_creep", (3f, 1));
 		run.play(MatchTests.toLevelOne() + "wait 40\n");
 		record = MatchTests.levelRecord(run.savePath("store.dat"), 0);
 		Assert.Equal(0, record[1]);
@@ -91,7 +91,7 @@ public class LevelRulesTests
 	{
 		// 80 gold buys two towers. Four creeps killed pay 4 x 5; selling a tower gives 20 of its 40:
 		// together they buy one tower again, and the second sale alone does not.
-		HostRun run = level(80, 10, (6f, 4), (25f, 1));
+		HostRun run = level(80, 10, "simple_creep", (6f, 4), (25f, 1));
 		string[] s = MatchTests.screens(run.play(MatchTests.toLevelOne() +
 			build(1, 1) + build(1, 0) + "click 480 60\nclick " + at(2, 0) + "\nwait 0.3\n" + build(3, 0) + "screen\n" +
 			string.Concat(Enumerable.Repeat("wait 0.5\nscreen\n", 16)) + "wait 15\nscreen\n" +

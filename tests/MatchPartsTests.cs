@@ -6,17 +6,19 @@ using Xunit;
 
 /// <summary>
 /// Level 10 with every tower and bonus unlocked (store.dat written here): the achievement popup and
-/// the freeze, rich, damage and defense bonuses' effects with creeps in reach, as `screen` shows them.
+/// the freeze, rich, damage, defense and fake-cup bonuses' effects with creeps in reach, as `screen`
+/// shows them; a locked tower bought from the loadout.
 /// </summary>
 public class MatchPartsTests
 {
 	private static readonly string[] TOWERS = { "active_tower", "splash_tower", "kick_tower", "bowling_tower", "capitan_tower", "cheer_tower", "passive_tower" };
 	private static readonly string[] BONUSES = { "radius_bonus", "freeze_bonus", "fake_bonus", "rich_bonus", "defense_bonus", "damage_bonus" };
 
-	// store.dat (CStore's format): full version, levels below `level` won, the first five towers in
-	// the slots; the current level was replayed `replays` times.
-	private static void writeStore(HostRun run, int level, int replays)
+	// store.dat (CStore's format): full version, levels below `level` won, the towers bought (all
+	// unless given), the first five in the slots; the current level was replayed `replays` times.
+	private static void writeStore(HostRun run, int level, int replays, string[] towers = null)
 	{
+		towers = towers ?? TOWERS;
 		Directory.CreateDirectory(Path.GetDirectoryName(run.savePath("store.dat")));
 		using (BinaryWriter w = new BinaryWriter(File.Create(run.savePath("store.dat")))) {
 			w.Write(1);
@@ -28,7 +30,7 @@ public class MatchPartsTests
 			w.Write(false);
 			w.Write(level);
 			w.Write(level);
-			foreach (string[] list in new string[][] { TOWERS, BONUSES, TOWERS.Take(5).ToArray() }) {
+			foreach (string[] list in new string[][] { towers, BONUSES, towers.Take(5).ToArray() }) {
 				w.Write(list.Length);
 				foreach (string name in list) w.Write(name);
 			}
@@ -109,5 +111,28 @@ public class MatchPartsTests
 		Assert.Contains(fifteen, x => count(x, @"^mesh death \((7[6-9]\d),") > 0);
 		Assert.All(s.Take(32), x => Assert.Equal(2, livesDigits(x)));
 		Assert.Equal(1, livesDigits(after.Last()));
+	}
+
+	[Fact]
+	public void lockedTowerOfTheLoadoutIsBought()
+	{
+		// Max level 14 opens the captain (unlock level 15): tapped in the loadout, its panel offers
+		// Buy, and Buy adds it to the towers bought.
+		HostRun run = new HostRun();
+		writeStore(run, 14, 0, TOWERS.Where(t => t != "capitan_tower").ToArray());
+		string output = run.play(MenuTests.BOOT + "click 490 392\nwait 13\nclick 552 335\nwait 0.5\nclick 576 188\nwait 0.5\n");
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("capitan_tower", MenuTests.readStore(run).towers);
+	}
+
+	[Fact]
+	public void fakeCupStandsOffTheWavesStarts()
+	{
+		// Level 10's waves start in its corners (0,0) and (0,6); the fake cup goes on (0,1) beside one.
+		HostRun run = new HostRun();
+		writeStore(run, 9, 0);
+		string output = run.play(MenuTests.BOOT + "click 490 392\nwait 13\nclick 480 320\nclick 480 82\nwait 8\nclick 900 268\nscreen\nwait 3\n");
+		Assert.Contains("mesh fake_cup (88,160 ", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// A match of level 1 played through the host by a new player: the tower intro panel, build, the
-/// upgrader, sell, win and loss as the end panel and store.dat show them.
+/// upgrader, sell, win and loss as the end panel and store.dat show them; a boss killed last.
 /// </summary>
 public class MatchTests
 {
@@ -65,6 +65,20 @@ public class MatchTests
 		Assert.Contains("mesh scenes (530,357 80x80)", s[4]);
 		Assert.True(levelRecord(run.savePath("store.dat"), 0)[1] > 0);
 		Assert.Equal(0, levelRecord(run.savePath("store.dat"), 1)[0]);
+	}
+
+	[Fact]
+	public void bossKilledLastIsCountedBeforeTheEnd()
+	{
+		// One boss on the rules tests' corridor and four towers beside its path, each upgraded once
+		// through the upgrader: the level ends only once the boss's slow death has paid its kill
+		// (score: 1 kill x 10 + 10 lifes x 100).
+		HostRun run = LevelRulesTests.level(400, 10, "boss_creep", (3f, 1));
+		StringBuilder s = new StringBuilder(toLevelOne());
+		for (int x = 1; x < 9; x += 2)
+			s.Append(LevelRulesTests.build(x, 0) + "click " + LevelRulesTests.at(x, 0) + "\nwait 0.3\nclick " + LevelRulesTests.at(x, 0, -50, 60) + "\nwait 0.3\n");
+		run.play(s + "wait 40\n");
+		Assert.Equal(1010, levelRecord(run.savePath("store.dat"), 0)[2]);
 	}
 
 	[Fact]
