@@ -18,6 +18,7 @@ public class CFakeBonus : CBonus
 		SHex cup = getLevel().getCupHex();
 		SHex best = cup;
 		float maxDistance = 0f;
+		LinkedList<SHex> starts = getLevel().getWavesMgr().getStarts();
 
 		for (int x = 0; x < grid.getCountX(); x++)
 		{
@@ -25,7 +26,7 @@ public class CFakeBonus : CBonus
 			{
 				SHex hex = new SHex(x, y);
 				if (!grid.isBlocked(hex) && grid.getPartys(hex).Count == 0 && hex.getDistance(cup) > maxDistance &&
-					!getLevel().getWavesMgr().getStarts().Contains(hex) &&
+					!starts.Contains(hex) &&
 					grid.calcPath(cup, hex, new LinkedList<SHex>(), E_SEARCH.SIMPLE))
 				{
 					maxDistance = hex.getDistance(cup);
