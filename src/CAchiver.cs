@@ -482,7 +482,7 @@ public class CAchiver : IGameCollector, ILevelCollector
 		try
 		{
 			// The field order must match load exactly, since the file holds no field tags.
-			FileStream stream = File.Open(Platform.getSavePath() + "/achivs.dat", FileMode.Create);
+			using FileStream stream = File.Open(Platform.getSavePath() + "/achivs.dat", FileMode.Create);
 			BinaryWriter writer = new BinaryWriter(stream);
 
 			writer.Write(FORMAT_VERSION);
@@ -556,7 +556,7 @@ public class CAchiver : IGameCollector, ILevelCollector
 		{
 			try
 			{
-				FileStream stream = Utils.openFile(Platform.getSavePath() + "/achivs.dat");
+				using FileStream stream = Utils.openFile(Platform.getSavePath() + "/achivs.dat");
 				BinaryReader reader = new BinaryReader(stream);
 
 				reader.ReadInt32();

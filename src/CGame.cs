@@ -341,7 +341,7 @@ public class CGame : CRelator, IMain
 				gan.save ();
 				
 				try {
-					FileStream stream = System.IO.File.Open(Platform.getSavePath() + "/settings.dat", FileMode.Create);
+					using FileStream stream = System.IO.File.Open(Platform.getSavePath() + "/settings.dat", FileMode.Create);
 					BinaryWriter writer = new BinaryWriter(stream);
 				
 				
@@ -459,7 +459,7 @@ public class CGame : CRelator, IMain
 			return true;
 		} // levels
 		
-		else if (cmd.isEqual ("achiv"))
+		else if (cmd.isEqual ("achiv") && isAchivesSupport ())
 		{
 			achiver.giveAchiv (int.Parse (cmd.get(1)), float.Parse (cmd.get (2)));
 			message ("achiv success");
@@ -467,7 +467,7 @@ public class CGame : CRelator, IMain
 			return true;
 		} // achiv
 		
-		else if (cmd.isEqual ("achivs"))
+		else if (cmd.isEqual ("achivs") && isAchivesSupport ())
 		{
 			for (int i = 0; i < 18; ++i)
 				achiver.giveAchiv (i, float.Parse (cmd.get(1)));
@@ -545,7 +545,7 @@ public class CGame : CRelator, IMain
         {
             if (File.Exists(Platform.getSavePath() + "/settings.dat"))
             {
-                FileStream stream = Utils.openFile(Platform.getSavePath() + "/settings.dat");
+                using FileStream stream = Utils.openFile(Platform.getSavePath() + "/settings.dat");
                 BinaryReader reader = new BinaryReader(stream);
 
                 // The read order must match save(): version, language, sound, music, then tutors
@@ -685,6 +685,9 @@ public class CGame : CRelator, IMain
 		
 		if (testPixel != null)
 			testPixel.release ();
+		
+		if (crashCamera != null)
+			crashCamera.release ();
 		
 		if (bannerMgr != null) {
 			bannerMgr.release ();

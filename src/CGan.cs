@@ -543,8 +543,6 @@ public class CGan :
 		onLEvilEnd(tempNameOfLevel);
 		refreshesInRow++;
 		losesInRow = 0;
-
-		trackEvent(tempNameOfLevel, "time_scale_count", timeScaleCount);
 	}
 
 	/// <summary>
@@ -670,7 +668,7 @@ public class CGan :
 	{
 		try
 		{
-			FileStream file = File.Open(Platform.getSavePath() + "/statistics.dat", FileMode.Create);
+			using FileStream file = File.Open(Platform.getSavePath() + "/statistics.dat", FileMode.Create);
 
 			BinaryWriter stream = new BinaryWriter(file);
 
@@ -825,7 +823,7 @@ public class CGan :
 		{
 			if(File.Exists(Platform.getSavePath() + "/statistics.dat"))
 			{
-				FileStream file = Utils.openFile(Platform.getSavePath() + "/statistics.dat");
+				using FileStream file = Utils.openFile(Platform.getSavePath() + "/statistics.dat");
 
 				BinaryReader stream = new BinaryReader(file);
 
