@@ -221,7 +221,8 @@ public class CGuiSelectFile : CRelator
                         {
                             index = location.LastIndexOf(Platform.getSlash());
                         }
-                        location = location.Substring( 0, index);
+                        // The root keeps its slash: "/home" goes to "/" and "C:\" stays.
+                        location = location.Substring( 0, index > location.IndexOf(Platform.getSlash()) ? index : index + 1);
                         findFiles();
                     }
                     else if ( records[selected].type == E_RECORD.DIR)
@@ -288,9 +289,9 @@ public class CGuiSelectFile : CRelator
         {
             // проверка на расширение .
             fileName = location + Platform.getSlash() + fileName;
-            // Compares the last three characters to the extension, ignoring case, and appends the
-            // dot and extension on a mismatch.
-            if ( fileName.Length < 3 || string.Compare(fileName.Substring( fileName.Length - 3, 3), extension, true) != 0)
+            // Compares the end to the dot and extension, ignoring case, and appends them on a
+            // mismatch.
+            if ( !fileName.EndsWith( "." + extension, System.StringComparison.OrdinalIgnoreCase))
             {
                 fileName = fileName + "." + extension;
             }

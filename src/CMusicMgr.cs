@@ -73,8 +73,8 @@ public class CMusicMgr : CRelator
 
     /// <summary>
     /// A new file name drops the current clip and starts loading, and playback begins in onUpdate
-    /// once loading finishes. The same name replays the resource already held, which assumes it is
-    /// loaded.
+    /// once loading finishes. The same name still loading plays once loaded; otherwise the same
+    /// name replays the resource already held.
     /// </summary>
     public void playEx(string musicFileName, bool looped)
     {
@@ -93,6 +93,12 @@ public class CMusicMgr : CRelator
 
             loader = new CLoader(fileName);
         }
+        else if (loader != null)
+        {
+            nextLoop = looped;
+
+            state = E_STATE.LOAD;
+        }
         else
         {
             getAudioSource().clip = resource.getAudio();
@@ -109,8 +115,8 @@ public class CMusicMgr : CRelator
 
     /// <summary>
     /// Streaming only loads the file and leaves state NONE when done, with nothing played. Calling
-    /// it again with the same name either keeps a running fade going as STREAM_SILENCE or resets
-    /// the state to NONE.
+    /// it again with the same name either keeps a running fade going as STREAM_SILENCE, keeps a
+    /// load still running going as STREAM, or resets the state to NONE.
     /// </summary>
     public void stream(string musicFileName)
     {
@@ -132,6 +138,10 @@ public class CMusicMgr : CRelator
             if (state == E_STATE.SILENCE)
             {
                 state = E_STATE.STREAM_SILENCE;
+            }
+            else if (loader != null)
+            {
+                state = E_STATE.STREAM;
             }
             else
             {
@@ -176,6 +186,11 @@ public class CMusicMgr : CRelator
                 {
                     state = E_STATE.NONE;
                     error("Load music error '" + loader.getError() + "'");
+
+                    // The name is forgotten, so a retry of the same file loads it again.
+                    loader.release();
+                    loader = null;
+                    fileName = string.Empty;
                 }
                 else
                 {
@@ -207,6 +222,11 @@ public class CMusicMgr : CRelator
                 {
                     state = E_STATE.NONE;
                     error("Load music error '" + loader.getError() + "'");
+
+                    // The name is forgotten, so a retry of the same file loads it again.
+                    loader.release();
+                    loader = null;
+                    fileName = string.Empty;
                 }
                 else
                 {

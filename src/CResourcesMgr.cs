@@ -89,6 +89,12 @@ public class CResourcesMgr : CRelator
             removes.First.Value.resource.release();
             removes.RemoveFirst();
         }
+
+        if (loader != null)
+        {
+            loader.release();
+            loader = null;
+        }
     }
 
     public bool isCacheDone()
@@ -198,8 +204,8 @@ public class CResourcesMgr : CRelator
         {
             LinkedListNode<string> fileNameNode = caches.First;
 
-            // Case-insensitive duplicate removal that keeps the first occurrence. The comparison
-            // is O(n²), but it runs only once per request.
+            // Case-insensitive duplicate removal, options ignored, that keeps the first occurrence.
+            // The comparison is O(n²), but it runs only once per request.
             while (fileNameNode != null)
             {
                 LinkedListNode<string> compareFileNameNode = caches.First;
@@ -208,7 +214,7 @@ public class CResourcesMgr : CRelator
                 {
                     if (compareFileNameNode != fileNameNode)
                     {
-            	        if (string.Compare(fileNameNode.Value, compareFileNameNode.Value, true) == 0)
+            	        if (string.Compare(Pather.noOptionsInPath(fileNameNode.Value), Pather.noOptionsInPath(compareFileNameNode.Value), true) == 0)
                         {
                             warning("Dublicate resource: '" + compareFileNameNode.Value + "'");
 
@@ -359,7 +365,7 @@ public class CResourcesMgr : CRelator
 
                         if (loadDoneMarker)
                         {
-                            if (timeMgr)
+                            if (stopwatch != null)
                             {
                                 stopwatch.Stop();
                                 // Whole milliseconds converted to seconds, e.g. 1534 ms becomes

@@ -114,8 +114,9 @@ public static class Ini
 
 							// Appending "" turns a null line into an empty one, so a blank line is
 							// told apart from end of stream. line stays null only when nothing was
-							// read.
+							// read. A character after the line break is read again.
 							line += "";
+							stream.Position -= symbols.Length - 1 - n;
 							break;
 						}
 
@@ -195,6 +196,7 @@ public static class Ini
 
 						if (symbols[n1]=='\n' || symbols[n1]=='\r') {
 							line += "";
+							stream.Position -= symbols.Length - 1 - n1;
 							break;
 						}
 

@@ -11,7 +11,7 @@ public static class Timer
 	
 	static Timer()
 	{
-		delta  = 1000 / 30f;
+		delta  = 1 / 30f;
 		manual = 0;
 	}
 	
@@ -30,13 +30,13 @@ public static class Timer
 	
 	public static void	enableManual(float _delta)
 	{
-		manual	= delta;
+		manual	= _delta;
 		delta	= _delta;
 	}
 	
 	public static void	disableManual()
 	{
-		delta	= manual;
+		delta	= Time.deltaTime;
 		manual	= 0;
 	}
 }
