@@ -44,7 +44,7 @@ public class CAndroidService : CObject, IService {
 			error(exc.ToString());
 		}
 
-		return "en";
+		return string.Empty;
 	}
 
 	public string getBundleIdentifier() {
@@ -55,7 +55,7 @@ public class CAndroidService : CObject, IService {
 			error(exc.ToString());
 		}
 
-		return "en";
+		return string.Empty;
 	}
 
 	public string getDeviceIdentifier() {		

@@ -53,8 +53,9 @@ public class CDPBannerMgr {
 			banner = _banner;
 			screenSize = _screenSize;
 			banner.onUse(this);
-			// _restart must run before load(), because _restart resets lastShowTime and load()
-			// then overwrites it with the saved value.
+			// This very old date lets the first show pass the time check; load() then overwrites
+			// it with the saved value, and a later _restart keeps it.
+			lastShowTime = new DateTime(1989, 3, 9);
 			_restart();
 			resumer = new GameObject("CDPBannerMgr.DPBannerResumerCom");
 			resumer.AddComponent<DPBannerResumerCom>().bannerMgr = this;
@@ -106,6 +107,9 @@ public class CDPBannerMgr {
 						if (checkConfig(config)) {
 							banner.onDebug("success restore banner from cache");
 							if (config.ContainsKey("image_resolution") && string.Compare(config["image_resolution"], "default", true) != 0 && float.Parse(config["image_resolution"]) == screenSize.x) {
+								if (imageTex != null) {
+									UnityEngine.Object.DestroyImmediate(imageTex);
+								}
 								imageTex = loadImage();
 								imageSize.x = float.Parse(config["image_width"]);
 								imageSize.y = float.Parse(config["image_height"]);
@@ -134,10 +138,10 @@ public class CDPBannerMgr {
 							config = new Dictionary<string, string>();
 							for (int i = 0; i < lines.Length; ++i) {
 								if (lines[i].IndexOf('=') >= 0) {
-									string[] pair = lines[i].Split(new char[]{'='});
-									// Splitting on '=' keeps only the text before the second '=',
-									// so a value that contains '=' is cut short. A repeated key
-									// throws, and the catch below turns that into an error.
+									string[] pair = lines[i].Split(new char[]{'='}, 2);
+									// Split at the first '=' only, so a value may hold '=' (a link's
+									// query). A repeated key throws, and the catch below turns that
+									// into an error.
 									config.Add(pair[0].ToLower(), pair[1]);
 								}
 							}
@@ -151,6 +155,9 @@ public class CDPBannerMgr {
 									config["image_height"] = oldConfig["image_height"];
 								}
 								if (config.ContainsKey("image_resolution") && string.Compare(config["image_resolution"], "default", true) != 0 && float.Parse(config["image_resolution"]) == screenSize.x) {
+									if (imageTex != null) {
+										UnityEngine.Object.DestroyImmediate(imageTex);
+									}
 									imageTex = loadImage();
 									imageSize.x = float.Parse(config["image_width"]);
 									imageSize.y = float.Parse(config["image_height"]);
@@ -187,7 +194,6 @@ public class CDPBannerMgr {
 					// handled like a failed load.
 					if (request.error == null && (tex.width != 8 || tex.height != 8)) {
 						try {
-							tex = request.texture;
 							// The texture is padded up to power-of-two sides, and the image fills
 							// the lower-left corner. For example, 300x100 becomes 512x128.
 							int texW = calcMultiply2(tex.width);
@@ -225,10 +231,16 @@ public class CDPBannerMgr {
 					}
 					else {
 						banner.onDebug("load image from web response: " + ((request.error == null) ? "unknown 8x8" : request.error));
+						if (tex != null) {
+							UnityEngine.Object.DestroyImmediate(tex);
+						}
 						// If the image for this width fails, use the cached default image or
 						// download it. If the default fails too, the state becomes ERROR.
 						if (state == E_STATE.LOAD_IMAGE) {
 							if (config.ContainsKey("image_resolution") && string.Compare(config["image_resolution"], "default", true) == 0) {
+								if (imageTex != null) {
+									UnityEngine.Object.DestroyImmediate(imageTex);
+								}
 								imageTex = loadImage();
 								imageSize.x = float.Parse(config["image_width"]);
 								imageSize.y = float.Parse(config["image_height"]);
@@ -294,7 +306,7 @@ public class CDPBannerMgr {
 					if (string.Compare(alignY, "min", true) == 0) {
 						showPosite.y = 0f;
 						// An image wider than it is tall slides in vertically. Otherwise it slides
-						// in from the left, even when it is aligned to the right.
+						// in from its own side: the left here, the right when aligned to the right.
 						if (imageSize.x > imageSize.y) {
 							hidePosite.x = showPosite.x;
 							hidePosite.y = -imageSize.y;
@@ -330,7 +342,7 @@ public class CDPBannerMgr {
 							hidePosite.y = -imageSize.y;
 						}
 						else {
-							hidePosite.x = -imageSize.x;
+							hidePosite.x = screenSize.x;
 							hidePosite.y = showPosite.y;
 						}
 					}
@@ -341,7 +353,7 @@ public class CDPBannerMgr {
 							hidePosite.y = screenSize.y;
 						}
 						else {
-							hidePosite.x = -imageSize.x;
+							hidePosite.x = screenSize.x;
 							hidePosite.y = showPosite.y;
 						}
 					}
@@ -386,9 +398,8 @@ public class CDPBannerMgr {
 				}
 				banner.onReinit(imageTex, imageSize);
 				banner.setPosite2(hidePosite);
-				// The slide speed scales with screen width: 512000/640 = 800 px/s at a width of
-				// 640.
-				bannerSpeed = 512000f / screenSize.x;
+				// The slide speed scales with screen width: 800 px/s at a width of 640.
+				bannerSpeed = SPEED_640X * screenSize.x / 640f;
 				if (centered) {
 					banner.setAlpha(alpha);
 				}
@@ -499,8 +510,6 @@ public class CDPBannerMgr {
 			showAfterInit = false;
 			state = E_STATE.HIDE;
 			lastTime = Time.time;
-			alpha = 0f;
-			banner.setAlpha(0f);
 		}
 	}
 
@@ -509,6 +518,11 @@ public class CDPBannerMgr {
 			showAfterInit = false;
 			state = E_STATE.HIDED;
 			banner.setPosite2(hidePosite);
+			// A centered banner hides where it shows, so it is hidden through its alpha.
+			if (centered) {
+				alpha = 0f;
+				banner.setAlpha(0f);
+			}
 		}
 	}
 	
@@ -540,8 +554,6 @@ public class CDPBannerMgr {
 		state = E_STATE.LOAD_INFO;
 		banner.onDebug("start load config form web '" + banner.getRequestAddress() + "'");
 		request = new WWW(banner.getRequestAddress());
-		// This very old date lets the first show pass the time check.
-		lastShowTime = new DateTime(1989, 3, 9);
 	}
 
 	private void stateError() {

@@ -67,14 +67,15 @@ using System.IO;
 		
 		public static bool checkIOS6 () {
 			// Returns true only when "6" appears in the OS string and no other number from 1 to 19
-			// appears at or after that position. For example, "iPhone OS 6.1" returns false
-			// because "1" follows.
+			// appears before that position, so "6" is the major version. For example, "iPhone OS 6.1"
+			// returns true, and "iPhone OS 7.0.6" returns false because "7" comes first.
 			int index = SystemInfo.operatingSystem.IndexOf( "6" );
 			if (index >= 0) {
 				for (int i = 1; i < 20; i++)
 				{
 					if (i != 6) {
-						if (SystemInfo.operatingSystem.IndexOf( i.ToString() ) >= index) {
+						int at = SystemInfo.operatingSystem.IndexOf( i.ToString() );
+						if (at >= 0 && at < index) {
 							return false;
 						}
 					}

@@ -24,7 +24,7 @@ public static class Render
 			if (Platform.getCurrent() == E_PLATFORM.ANDROID)
 			{
 				if (width == 752)	{	width 	= 800;	}
-				if (height == 1280)	{	height 	= 1232;	}
+				if ((height == 1280) && (width != 720) && (width != 636))	{	height 	= 1232;	}
 
 				if ((width == 720) && (height == 1280))		{}
 				else if (((width == 720) || (width == 636)) && ((height == 1280) || (height == 1196)) ||
