@@ -825,8 +825,8 @@ public class CDebugConsole : CRelator, IConsole
         if (records.Count >= 1000)
         {
             // Keeps the list at no more than 999 records after an add. The node removed is the
-            // fifth newest, which exists because the count is at least 1000.
-            records.Remove(records.First.Next.Next.Next.Next);
+            // oldest, at the end of the list.
+            records.RemoveLast();
         }
     }
     //----------------------------------------------------------------------------

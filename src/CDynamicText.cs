@@ -42,16 +42,16 @@ public class CDynamicText : CText
 				i++;
 			}
 
-			min = meshes[0].bounds.min;
+			// Bounds cover every glyph at its offset, as the drawn glyphs are placed.
+			min = meshes[0].bounds.min + (Vector3)posites[0];
+			Vector3 max = meshes[0].bounds.max + (Vector3)posites[0];
 			for(int k = 0; k < meshes.Length; k++)
 			{
-				if(size.x < meshes[k].bounds.size.x)
-					size.x = meshes[k].bounds.size.x;
-				if(size.y < meshes[k].bounds.size.y)
-					size.y = meshes[k].bounds.size.y;
-				if(size.z < meshes[k].bounds.size.z)
-					size.z = meshes[k].bounds.size.z;
+				Vector3 kMin = meshes[k].bounds.min + (Vector3)posites[k], kMax = meshes[k].bounds.max + (Vector3)posites[k];
+				min = new Vector3(Mathf.Min(min.x, kMin.x), Mathf.Min(min.y, kMin.y), Mathf.Min(min.z, kMin.z));
+				max = new Vector3(Mathf.Max(max.x, kMax.x), Mathf.Max(max.y, kMax.y), Mathf.Max(max.z, kMax.z));
 			}
+			size = max - min;
 		}
 		else meshes = null;
 	}

@@ -38,11 +38,12 @@ public class CFont : CObject
 		}
 		else
 		{
-			// The grid is roughly square. For 50 glyphs: w = h = 7, 49 < 50, so w becomes 8.
+			// The grid is roughly square. For 50 glyphs: w = h = 7, 49 < 50, so w becomes 8; for 60,
+			// 56 < 60 too, so h becomes 8 as well.
 			int w = (int)Mathf.Pow(fontData.getCount(), 0.5f);
 			int h = w;
 			if(w * h < fontData.getCount()) w += 1;
-			else if(w * h < fontData.getCount()) h += 1;
+			if(w * h < fontData.getCount()) h += 1;
 			tex.width = Utils.calcMultiply2(regionWidth * w);
 			tex.height = Utils.calcMultiply2(regionHeight * h);
 		}

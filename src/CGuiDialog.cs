@@ -85,7 +85,11 @@ public class CGuiDialog : CRelator
     {
         texts[0] = text;
         // Clearing inited makes the next onGui redo the layout for the new label height, and it
-        // also allocates another window id.
+        // also allocates another window id, so the one held is given back.
+        if ( inited)
+        {
+            ids.Remove( windowId);
+        }
         inited = false;
     }
 
@@ -210,7 +214,20 @@ public class CGuiDialog : CRelator
                     windowId = ids.Last.Value + 1;
                 }
             }
-            ids.AddLast(windowId);
+            // The list is kept in ascending order, which the gap search above relies on.
+            LinkedListNode<int> next = ids.First;
+            while ( next != null && next.Value < windowId)
+            {
+                next = next.Next;
+            }
+            if ( next != null)
+            {
+                ids.AddBefore( next, windowId);
+            }
+            else
+            {
+                ids.AddLast( windowId);
+            }
 
             // The window is centred once, when it is first laid out; later moves come from
             // GUI.Window's return value.

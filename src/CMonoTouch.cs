@@ -355,13 +355,14 @@ public class CMonoTouch : CRelator
 		}
 		
 		LinkedListNode<IEmptyTouched> itrE;
-		// Fires only when a press began this frame and no control took it.
+		// Fires only when a press began this frame and no control took it; listeners get this
+		// frame's position (lastTouchPosite belongs to the held control).
 		if(touchEmptyS && touchStart)
 		{
 			for(itrE = emptys.First; itrE != null; itrE = itrE.Next) 
 			{
 				if(itrE.Value.isEmptyTouchEnabled() && noDialog)
-				{ itrE.Value.onTouchBeginEmpty(lastTouchPosite); }
+				{ itrE.Value.onTouchBeginEmpty(getPosite2()); }
 			}
 		}
 		
@@ -370,7 +371,7 @@ public class CMonoTouch : CRelator
 			for(itrE = emptys.First; itrE != null; itrE = itrE.Next) 
 			{
 				if(itrE.Value.isEmptyTouchEnabled() && noDialog)
-				{ itrE.Value.onTouchEndEmpty(lastTouchPosite); }
+				{ itrE.Value.onTouchEndEmpty(getPosite2()); }
 			}
 		}
 	}

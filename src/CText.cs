@@ -338,18 +338,19 @@ public abstract class CText : CDrawableText
 		{
 			if(line.Value.Length > 0)
 			{
-				// Empty lines become a bare newline, so blank lines survive the rejoin.
 				if(line != hebLines.First) hebLine += "\n";
 				hebLine += line.Value;
 			}
-			else hebLine += "\n";
+			// An empty line adds only its separator, so blank lines survive the rejoin.
+			else if(line != hebLines.First) hebLine += "\n";
 		}
 
 		return hebLine;
 	}
 
 	/// <summary>
-	/// Greedy word wrap. A newline is inserted when the next word would reach maxWidth.
+	/// Greedy word wrap. A newline is inserted when the next word would reach maxWidth, except
+	/// before the first word.
 	/// </summary>
 	private string devString(string str, float maxWidth)
 	{
@@ -360,7 +361,7 @@ public abstract class CText : CDrawableText
 		for(LinkedListNode<string> word = words.First; word != null; word = word.Next)
 		{
 			w = getStringWidth(word.Value);
-			if(curWidth + w >= maxWidth)
+			if(curWidth + w >= maxWidth && str.Length > 0)
 			{
 				curWidth = w;
 				str += "\n";

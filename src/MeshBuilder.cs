@@ -46,9 +46,9 @@ using System;
 								if (frame.transes[i] == E_TRANSFORM.NONE) {
 									setNxNTexCoords( ref texCrds, ref frame.sources, ref tex, n, i, j, k, E_TRANSFORM.ROT90 );
 								} else if (frame.transes[i] == E_TRANSFORM.MIRROR) { 
-									setNxNTexCoords( ref texCrds, ref frame.sources, ref tex, n, i, j, k, E_TRANSFORM.ROT270 );
+									setNxNTexCoords( ref texCrds, ref frame.sources, ref tex, n, i, j, k, E_TRANSFORM.MIRROR_ROT90 );
 								} else if (frame.transes[i] == E_TRANSFORM.MIRROR_ROT180) { 
-									setNxNTexCoords( ref texCrds, ref frame.sources, ref tex, n, i, j, k, E_TRANSFORM.ROT270 );
+									setNxNTexCoords( ref texCrds, ref frame.sources, ref tex, n, i, j, k, E_TRANSFORM.MIRROR_ROT270 );
 								} 
 							} else if (globalTrans == E_TRANSFORM.ROT270) {
 								if (frame.transes[i] == E_TRANSFORM.NONE) {
@@ -195,6 +195,13 @@ using System;
 					vrts[i*n*n+j*n+k].y = -sources[i].width+centerPosite.x - posites[i].x + sources[i].width*k/(n-1); 
 					vrts[i*n*n+j*n+k].z = 0; 
 				}
+			} else if (globalTrans == E_TRANSFORM.MIRROR_ROT90) {
+				if (isHoriz( trans )) { 
+					// Mirror then a quarter turn swaps x and y.
+					vrts[i*n*n+j*n+k].x = -centerPosite.y + posites[i].y + sources[i].height*j/(n-1); 
+					vrts[i*n*n+j*n+k].y = -centerPosite.x + posites[i].x + sources[i].width*k/(n-1); 
+					vrts[i*n*n+j*n+k].z = 0; 
+				}
 			} 
 		}
 		
@@ -226,8 +233,8 @@ using System;
 						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);
 						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten);        
 					} else if (trans == E_TRANSFORM.MIRROR_ROT90) {
-						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten);     
+						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
+						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten);     
 					} else if (trans == E_TRANSFORM.ROT270) { 
 						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
 						texCrds[i*n*n+k*n+j].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten); 

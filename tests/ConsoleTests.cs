@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -50,6 +51,16 @@ public class ConsoleTests
 		Assert.Contains("mesh cup ", output);
 		Assert.True(File.Exists(run.savePath("debug.dat")));
 		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void fullLogDropsItsOldestRecords()
+	{
+		// Thirty helps of some 36 lines pass the log's 999 records: the start's records go first.
+		string output = new HostRun().play(TO_MENU + CORNER +
+			string.Concat(Enumerable.Repeat("click 465 25\ntype help\nclick 895 25\n", 30)) + "wait 0.2\nscreen\n");
+		Assert.Contains("> clean - remove all saves", output);
+		Assert.DoesNotContain("> Framework init time", output);
 	}
 
 	[Fact]
