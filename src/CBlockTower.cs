@@ -60,7 +60,7 @@ public class CBlockTower : CTower
 	{
 		if ( blocked )
 		{
-			if ( blockTimeLeft > 0.0f )
+			if ( blockTimeLeft > 0.0f || state == E_STATE.WAIT )
 			{
 				blockTimeLeft -= Timer.delta;
 				

@@ -28,7 +28,7 @@ public class LevelRulesTests
 	// Taps a tower, then the upgrader's sell button.
 	private static string sell(int x, int y) { return "click " + at(x, y) + "\nwait 0.3\nclick " + at(x, y, 50, 60) + "\nwait 0.5\n"; }
 
-	private static bool towerAt(string screen, int x, int y)
+	internal static bool towerAt(string screen, int x, int y)
 	{
 		return screen.Split('\n').Any(l => l.StartsWith("mesh active_tower (") &&
 			Math.Abs(int.Parse(l.Split('(', ',')[1]) + 32 - hex(x, y)[0]) < 3 && Math.Abs(int.Parse(l.Split(',', ' ')[3]) + 32 - hex(x, y)[1]) < 3);
@@ -36,6 +36,12 @@ public class LevelRulesTests
 
 	// waves: per wave a pause before its creeps and their count (creeps of that data, 1.5 s apart).
 	internal static HostRun level(int gold, int lifes, string creep, params (float pause, int count)[] waves)
+	{
+		return level(gold, lifes, "CCreep", creep, 0, 1, 60f, waves);
+	}
+
+	// The same with the creeps' class, their start hex and each wave's time before the next begins.
+	internal static HostRun level(int gold, int lifes, string type, string creep, int startX, int startY, float waveTime, params (float pause, int count)[] waves)
 	{
 		return new HostRun(streamingAssets => {
 			using (BinaryWriter bin = new BinaryWriter(File.Create(Path.Combine(streamingAssets, "levels", "level1.lvl")))) {
@@ -51,14 +57,14 @@ public class LevelRulesTests
 				bin.Write(lifes);
 				bin.Write(waves.Length);
 				foreach ((float pause, int count) w in waves) {
-					bin.Write(60f);
+					bin.Write(waveTime);
 					bin.Write(1);
-					bin.Write(0);
-					bin.Write(1);
+					bin.Write(startX);
+					bin.Write(startY);
 					bin.Write(w.pause);
 					bin.Write(1.5f);
 					bin.Write(w.count);
-					bin.Write("CCreep");
+					bin.Write(type);
 					bin.Write(creep);
 				}
 				bin.Write("");

@@ -82,6 +82,18 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void towerBlockedShorterThanItsRiseLandsAgain()
+	{
+		// A block creep beside a tower on (1,1) leaps at it and lifts it for 0.3 s, less than the
+		// tower's rise off the screen takes: it comes down all the same.
+		HostRun run = LevelRulesTests.level(100, 10, "CBlockCreep", "block_creep", 0, 1, 60f, (5f, 1), (40f, 1));
+		string pars = Path.Combine(run.root, "Assets", "StreamingAssets", "levels", "params.txt");
+		File.WriteAllText(pars, File.ReadAllText(pars).Replace("time = 3\nradius = 1.5", "time = 0.3\nradius = 1.5"));
+		string[] s = screens(run.play(toLevelOne() + LevelRulesTests.build(1, 1) + "wait 15\nscreen\n"));
+		Assert.True(LevelRulesTests.towerAt(s[0], 1, 1));
+	}
+
+	[Fact]
 	public void noTowersLoses()
 	{
 		HostRun run = new HostRun();
