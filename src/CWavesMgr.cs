@@ -170,7 +170,7 @@ public class CWavesMgr : CObject {
                                     // rather than adding a second; only the first match is used.
                                     if(bus.Value.getTargetHex() == data[curWave].subWaves[i].startHex && bus.Value.isCanReinit() ) {
                                         float waitTime = bus.Value.getArriveTime();
-                                        float doneTime = bus.Value.getArriveTime();
+                                        float doneTime = bus.Value.getLandingTime();
 
                                         findEqual = true;
                                         if(bus.Value.isWait()) {

@@ -94,6 +94,17 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void busOfTwoWavesLeavesAfterTheLastCreep()
+	{
+		// The bus on (3,1) for the first wave's creep at 10 s is met 2 s in by the second wave's,
+		// due at 5 s: it comes for that one and waits until the first wave's has got off.
+		HostRun run = LevelRulesTests.level(0, 10, "CCreep", "simple_creep", 3, 1, 2f, (10f, 1), (3f, 1));
+		string[] s = screens(run.play(toLevelOne() + "wait 8\nscreen\nwait 7\nscreen\n"));
+		Assert.Contains("mesh bus (331,368 ", s[0]);
+		Assert.DoesNotContain("mesh bus", s[1]);
+	}
+
+	[Fact]
 	public void noTowersLoses()
 	{
 		HostRun run = new HostRun();
