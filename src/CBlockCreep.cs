@@ -155,6 +155,8 @@ public class CBlockCreep : CKickCreep
             if (victim != null && victim.isReleased())
             {
                 state = 1;
+                blockState = E_BLOCK_STATE.WAIT_START;
+                pushTower = false;
                 restartMove();
             }
             else if(blockState==E_BLOCK_STATE.WAIT_START)

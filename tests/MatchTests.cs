@@ -105,6 +105,19 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void blockCreepWhoseTowerIsSoldMidLeapLiftsTheNext()
+	{
+		// The block creep leaps at the tower on (1,1), which is sold through the upgrader in the
+		// leap's first frames (the leap starts 49 frames after the tap): the creep goes on to the
+		// tower on (3,0) and lifts it.
+		HostRun run = LevelRulesTests.level(100, 10, "CBlockCreep", "block_creep", 0, 1, 60f, (5f, 1), (40f, 1));
+		string[] s = screens(run.play(toLevelOne() + LevelRulesTests.build(1, 1) + LevelRulesTests.build(3, 0) + "wait 2.5\nclick " +
+			LevelRulesTests.at(1, 1) + "\nwait 1.6\nclick " + LevelRulesTests.at(1, 1, 50, 60) + "\n" + string.Concat(Enumerable.Repeat("wait 0.5\nscreen\n", 10))));
+		Assert.False(LevelRulesTests.towerAt(s[0], 1, 1));
+		Assert.Contains(s.Take(10), x => !LevelRulesTests.towerAt(x, 3, 0));
+	}
+
+	[Fact]
 	public void noTowersLoses()
 	{
 		HostRun run = new HostRun();
