@@ -241,7 +241,7 @@ public class CAuditory : CAuditoryEvents
 	}
 	public override void pauseOff()
 	{
-		base.pauseOn();
+		base.pauseOff();
 		if (pause)
 		{
 			pause = false;

@@ -284,7 +284,8 @@ public abstract class CAuditoryEvents : CParty, ILevelCollector
 	{
 		if (!checkAttack(creep))
 		{
-			freeMoveCreepEvent = addReaction(new CEvent(E_REACTION.BAD, 0.0f, -1));
+			if (freeMoveCreep == null)
+				freeMoveCreepEvent = addReaction(new CEvent(E_REACTION.BAD, 0.0f, -1));
 			if (freeMoveCreepEvent != null)
 				freeMoveCreep = creep;
 		}

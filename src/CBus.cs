@@ -430,7 +430,7 @@ public class CBus : CSprite
 			float delta = speed * Timer.delta;
 
 			// accelerate speed.
-			speed += Timer.delta * MAX_SPEED_960;
+			speed += Timer.delta * MAX_SPEED_960 * DB.getKoef();
 
 			// limit speed.
 			if(speed >= MAX_SPEED_960 * DB.getKoef())

@@ -186,7 +186,7 @@ public class CCapitanTower : CStayTower
 	}
 
 
-	private LinkedList<IGridParty> auraTowers;
+	private LinkedList<IGridParty> auraTowers = new LinkedList<IGridParty>();
 
 	private CSound sound;
 

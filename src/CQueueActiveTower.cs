@@ -72,7 +72,8 @@ public class CQueueActiveTower : CQueueTower
             {
                 allCount--;
                 // Keeps the round counter aligned after a tower leaves.
-                curCount--;
+                if ( curCount > 0 )
+                    curCount--;
             }
         }
     }

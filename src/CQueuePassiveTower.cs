@@ -264,7 +264,7 @@ public class CQueuePassiveTower : CQueueTower
             }
             else
             {
-                float fullTime = ( atacks.Last.Value.leftTime + getAnimSumTime( animIndex ) * atacks.Last.Value.animSpeed );
+                float fullTime = ( atacks.Last.Value.leftTime + getAnimSumTime( animIndex ) / atacks.Last.Value.animSpeed );
                 float concTime = shell.calcMoveTime() - getAnimTime( animIndex ) * frame;
 
                 // If the normal throw would start before the previous animation ends, the multi
