@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// A match of level 1 played through the host by a new player: the tower intro panel, build, the
-/// upgrader, sell, win and loss as the end panel and store.dat show them; a boss killed last.
+/// upgrader, sell, win and loss as the end panel and store.dat show them; a boss killed last; block
+/// creeps' leaps and a bus of two waves on the rules tests' level.
 /// </summary>
 public class MatchTests
 {
@@ -108,7 +109,7 @@ public class MatchTests
 	public void blockCreepWhoseTowerIsSoldMidLeapLiftsTheNext()
 	{
 		// The block creep leaps at the tower on (1,1), which is sold through the upgrader in the
-		// leap's first frames (the leap starts 49 frames after the tap): the creep goes on to the
+		// leap's first frames (the leap begins 48 frames after the tap): the creep goes on to the
 		// tower on (3,0) and lifts it.
 		HostRun run = LevelRulesTests.level(100, 10, "CBlockCreep", "block_creep", 0, 1, 60f, (5f, 1), (40f, 1));
 		string[] s = screens(run.play(toLevelOne() + LevelRulesTests.build(1, 1) + LevelRulesTests.build(3, 0) + "wait 2.5\nclick " +
