@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// A match of level 1 played through the host by a new player: the tower intro panel, build, the
-/// upgrader, sell, win and loss as the end panel and store.dat show them; a boss killed last.
+/// upgrader, sell, win and loss as the end panel and store.dat show them; a boss killed last; block
+/// creeps' leaps and a bus of two waves on the rules tests' level.
 /// </summary>
 public class MatchTests
 {
@@ -79,6 +80,42 @@ public class MatchTests
 			s.Append(LevelRulesTests.build(x, 0) + "click " + LevelRulesTests.at(x, 0) + "\nwait 0.3\nclick " + LevelRulesTests.at(x, 0, -50, 60) + "\nwait 0.3\n");
 		run.play(s + "wait 40\n");
 		Assert.Equal(1010, levelRecord(run.savePath("store.dat"), 0)[2]);
+	}
+
+	[Fact]
+	public void towerBlockedShorterThanItsRiseLandsAgain()
+	{
+		// A block creep beside a tower on (1,1) leaps at it and lifts it for 0.3 s, less than the
+		// tower's rise off the screen takes: it comes down all the same.
+		HostRun run = LevelRulesTests.level(100, 10, "CBlockCreep", "block_creep", 0, 1, 60f, (5f, 1), (40f, 1));
+		string pars = Path.Combine(run.root, "Assets", "StreamingAssets", "levels", "params.txt");
+		File.WriteAllText(pars, File.ReadAllText(pars).Replace("time = 3\nradius = 1.5", "time = 0.3\nradius = 1.5"));
+		string[] s = screens(run.play(toLevelOne() + LevelRulesTests.build(1, 1) + "wait 15\nscreen\n"));
+		Assert.True(LevelRulesTests.towerAt(s[0], 1, 1));
+	}
+
+	[Fact]
+	public void busOfTwoWavesLeavesAfterTheLastCreep()
+	{
+		// The bus on (3,1) for the first wave's creep at 10 s is met 2 s in by the second wave's,
+		// due at 5 s: it comes for that one and waits until the first wave's has got off.
+		HostRun run = LevelRulesTests.level(0, 10, "CCreep", "simple_creep", 3, 1, 2f, (10f, 1), (3f, 1));
+		string[] s = screens(run.play(toLevelOne() + "wait 8\nscreen\nwait 7\nscreen\n"));
+		Assert.Contains("mesh bus (331,368 ", s[0]);
+		Assert.DoesNotContain("mesh bus", s[1]);
+	}
+
+	[Fact]
+	public void blockCreepWhoseTowerIsSoldMidLeapLiftsTheNext()
+	{
+		// The block creep leaps at the tower on (1,1), which is sold through the upgrader in the
+		// leap's first frames (the leap begins 48 frames after the tap): the creep goes on to the
+		// tower on (3,0) and lifts it.
+		HostRun run = LevelRulesTests.level(100, 10, "CBlockCreep", "block_creep", 0, 1, 60f, (5f, 1), (40f, 1));
+		string[] s = screens(run.play(toLevelOne() + LevelRulesTests.build(1, 1) + LevelRulesTests.build(3, 0) + "wait 2.5\nclick " +
+			LevelRulesTests.at(1, 1) + "\nwait 1.6\nclick " + LevelRulesTests.at(1, 1, 50, 60) + "\n" + string.Concat(Enumerable.Repeat("wait 0.5\nscreen\n", 10))));
+		Assert.False(LevelRulesTests.towerAt(s[0], 1, 1));
+		Assert.Contains(s.Take(10), x => !LevelRulesTests.towerAt(x, 3, 0));
 	}
 
 	[Fact]
