@@ -122,9 +122,11 @@ public class CMrBot: CRelator {
     /// which is why the comparisons below include it.
     /// </summary>
     public void readLog(){
+      System.IO.StreamReader sr = null;
       try{
         replay=true;
-        System.IO.StreamReader sr = new System.IO.StreamReader ("log.txt", false); 
+        moment2=-1;
+        sr = new System.IO.StreamReader ("log.txt", false); 
             
         string line=string.Empty;
         string[] s_rec, kind;
@@ -171,14 +173,16 @@ public class CMrBot: CRelator {
                         time_log[moment].kind=s_rec[3];
                     }
   
-                    MonoBehaviour.print( moment.ToString()+" "+s_rec[1] +"_"+s_rec[2]+"_"+s_rec[3]+"\n");
+                    MonoBehaviour.print( moment.ToString()+" "+s_rec[1] +"_"+s_rec[2]+"_"+( s_rec.Length>3 ? s_rec[3] : "" )+"\n");
                 }
             }
             }
         }
-        sr.Close();
-       }catch{
-            MonoBehaviour.print( " file not found!\n" );
+       }catch( Exception e ){
+            MonoBehaviour.print( " log.txt not read: "+e.Message+"\n" );
+       }finally{
+            if( sr!=null )
+                sr.Close();
        };
     }
 	
@@ -196,7 +200,7 @@ public class CMrBot: CRelator {
         levelData.startLifes = level.getData().startLifes;
         levelData.waves = new CWaveData[1];
         levelData.waves[0] = wave;
-        return sandboxProcess( 1/30f, levelData );
+        return sandboxProcess( frameTime, levelData );
     }
     /// <summary>
     /// Runs a full copy of the level to the end and returns the lives left; the live level is only
@@ -273,10 +277,10 @@ public class CMrBot: CRelator {
         sum+=map[x+1,y];
         
       if( (x%2)==0 ){
-        if( x>0 && y < l_y-1 )
-            sum+=map[x-1,y];
-        if( x<l_x && y < l_y-1 )
-            sum+=map[x+1,y];
+        if( x>0 && y > 0 )
+            sum+=map[x-1,y-1];
+        if( x<l_x && y > 0 )
+            sum+=map[x+1,y-1];
       }
       else
       {
@@ -352,6 +356,7 @@ public class CMrBot: CRelator {
                      x1=i;
                      y1=j;
               }
+              waytower.release();
           }
           MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+
                         y1.ToString());
@@ -380,6 +385,7 @@ public class CMrBot: CRelator {
                      x1=i;
                      y1=j;
               }
+              waytower.release();
           }
         writer.WriteLine();
         writer.Write( "="+best_point+" "+x1+"x"+y1 );
@@ -435,8 +441,8 @@ public class CMrBot: CRelator {
                 }
             }
          }
-	    waytower.release();
         }
+	    waytower.release();
         // The score has a floor of 1, so hexes that cannot be built on, or lie on no path, still
         // score 1 and never 0.
         if( ways_sum < 1 )
@@ -517,8 +523,8 @@ public class CMrBot: CRelator {
 			}
 				}
 			}
-             waytower.release();
         }    
+             waytower.release();
         if( ways_sum < 1 )
            ways_sum=1;
         map_way[i,j]=ways_sum;
@@ -662,8 +668,8 @@ public class CMrBot: CRelator {
 			}
 				}
 			}
-	    waytower.release();
         }
+	    waytower.release();
         if( ways_sum < 1 )
            ways_sum=1;
         map_way[i,j]=ways_sum;
@@ -730,8 +736,10 @@ public class CMrBot: CRelator {
             // Convert throws on text that is not a number, and that exception is not caught here.
             wn = ((int)System.Convert.ToInt32( sh ));
             wdt = ((float)System.Convert.ToDouble( sh2 ));
+            wp = ((float)System.Convert.ToDouble( sh3 ));
 			wn2 = ((int)System.Convert.ToInt32( s2h ));
             wdt2 = ((float)System.Convert.ToDouble( s2h2 ));
+            wp2 = ((float)System.Convert.ToDouble( s2h3 ));
     		// An unknown type name leaves the subwave's creep type unchanged.
     		if( sh4 == "simple" ){
                 level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
@@ -761,6 +769,7 @@ public class CMrBot: CRelator {
             }
             level.getData().waves[0].subWaves[0].count = wn;
             level.getData().waves[0].subWaves[0].creepTime = wdt;
+            level.getData().waves[0].subWaves[0].pauseTime = wp;
 			level.getData().waves[0].subWaves[1].count = wn2;
             level.getData().waves[0].subWaves[1].creepTime = wdt2;
     		level.getData().waves[0].subWaves[1].pauseTime = wp2;
@@ -865,10 +874,17 @@ public class CMrBot: CRelator {
           {
               UT( time_log[moment1].x, time_log[moment1].y );
           }
-          if( time_log[moment1].action1 == 4 ){
+          if( time_log[moment1].action1 == 3 && moment1!=moment2 ){
+              foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
+                CTower tw = (CTower)p;
+                if( !tw.isReleased() && tw.getHexX() == time_log[moment1].x && tw.getHexY() == time_log[moment1].y )
+                    tw.sell();
+              }
+          }
+          if( time_log[moment1].action1 == 4 && moment1!=moment2 ){
               level.getWavesMgr().shiftTime();
           }
-          if( time_log[moment1].action1 == 5 ){
+          if( time_log[moment1].action1 == 5 && moment1!=moment2 ){
               if( time_log[moment1].kind == " 1x" )
                         level.setScale(1);
               if( time_log[moment1].kind == " 2x" )
@@ -879,6 +895,9 @@ public class CMrBot: CRelator {
                       // Both the time-scale and begin-wave records shift the wave timer.
                       level.getWavesMgr().shiftTime();
           }
+          // Ticks come every 0.1 s: a sell, begin-wave or time-scale record runs once in its second
+          // (UT keeps its own check).
+          moment2 = moment1;
           }
         } else {
 	    // Builds at (x1,y1) before the maps are reset, so the spot used here is the one picked on
@@ -909,6 +928,7 @@ public class CMrBot: CRelator {
           set_hex_text();
           CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
           find_best_way();
+          waytower.release();
           MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
             if( mode == 0 ){
                 upgrade_and_sell();
