@@ -9,13 +9,13 @@ using UnityEngine;
 /// </summary>
 public class CMrBot: CRelator {
     /// <summary>
-    /// One replay slot; action1 is 1 build, 2 upgrade, 3 sell, 4 begin wave, 5 time scale, and 0
+    /// One replay slot; action is 1 build, 2 upgrade, 3 sell, 4 begin wave, 5 time scale, and 0
     /// means no action.
     /// </summary>
-    struct repl {
+    struct SReplayRecord {
         public int x;
         public int y;
-        public int action1;
+        public int action;
         public string kind;
     };
 	
@@ -27,7 +27,7 @@ public class CMrBot: CRelator {
     /// <summary>
     /// Indexed by whole seconds of level time, so a log can cover moments 0 to 9999 only.
     /// </summary>
-    repl[] time_log = new repl[10000];    
+    SReplayRecord[] time_log = new SReplayRecord[10000];    
     /// <summary>
     /// Arrays are 15x8 while the playable grid is l_x by l_y (14x7), so the x+1 and y+1 neighbour
     /// reads in getPoint stay in bounds.
@@ -147,29 +147,29 @@ public class CMrBot: CRelator {
                     if( s_rec[2]==" build" ){
                         // A later record at the same second overwrites an earlier one, so only one
                         // action per second survives.
-                        time_log[moment].action1=1;
+                        time_log[moment].action=1;
                         time_log[moment].kind=s_rec[3];
                         kind=s_rec[4].Split(',');
                         time_log[moment].x=System.Convert.ToInt16(kind[0]);
                         time_log[moment].y=System.Convert.ToInt16(kind[1]);
                     }
                     if( s_rec[2]==" upgrade" ){
-                        time_log[moment].action1=2;
+                        time_log[moment].action=2;
                         kind=s_rec[3].Split(',');
                         time_log[moment].x=System.Convert.ToInt16(kind[0]);
                         time_log[moment].y=System.Convert.ToInt16(kind[1]);
                     }
                     if( s_rec[2]==" sell" ){
-                        time_log[moment].action1=3;
+                        time_log[moment].action=3;
                         kind=s_rec[3].Split(',');
                         time_log[moment].x=System.Convert.ToInt16(kind[0]);
                         time_log[moment].y=System.Convert.ToInt16(kind[1]);
                     }
                     if( s_rec[2]==" beginwave" ){
-                        time_log[moment].action1=4;
+                        time_log[moment].action=4;
                     }
                     if( s_rec[2]==" timescale" ){
-                        time_log[moment].action1=5;
+                        time_log[moment].action=5;
                         time_log[moment].kind=s_rec[3];
                     }
   
@@ -866,25 +866,25 @@ public class CMrBot: CRelator {
         if( replay ){
             // Level time at or above the length of time_log would index past its end.
             moment1=(int)level.getTime();
-          if( time_log[moment1].action1 > 0 ){
-          if( time_log[moment1].action1 == 1 ){
+          if( time_log[moment1].action > 0 ){
+          if( time_log[moment1].action == 1 ){
               BT( time_log[moment1].x, time_log[moment1].y, time_log[moment1].kind );
           }
-          if( time_log[moment1].action1 == 2 )
+          if( time_log[moment1].action == 2 )
           {
               UT( time_log[moment1].x, time_log[moment1].y );
           }
-          if( time_log[moment1].action1 == 3 && moment1!=moment2 ){
+          if( time_log[moment1].action == 3 && moment1!=moment2 ){
               foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
                 CTower tw = (CTower)p;
                 if( !tw.isReleased() && tw.getHexX() == time_log[moment1].x && tw.getHexY() == time_log[moment1].y )
                     tw.sell();
               }
           }
-          if( time_log[moment1].action1 == 4 && moment1!=moment2 ){
+          if( time_log[moment1].action == 4 && moment1!=moment2 ){
               level.getWavesMgr().shiftTime();
           }
-          if( time_log[moment1].action1 == 5 && moment1!=moment2 ){
+          if( time_log[moment1].action == 5 && moment1!=moment2 ){
               if( time_log[moment1].kind == " 1x" )
                         level.setScale(1);
               if( time_log[moment1].kind == " 2x" )
