@@ -45,20 +45,20 @@ public class CMrBot: CRelator {
     int l_y = 7;
     int x1;
     int y1;
-    int wn;
-    float wdt;
-    float wp;
-    int wn2;
-    float wdt2;
-    float wp2;
-    String sh="10";
-    String sh2="1.0";
-    String sh3="0";
-    String sh4="direct";
-    String s2h="0";
-    String s2h2="1.0";
-    String s2h3="10";
-    String s2h4="heavy";
+    int firstCount;
+    float firstCreepTime;
+    float firstPause;
+    int secondCount;
+    float secondCreepTime;
+    float secondPause;
+    String firstCountText="10";
+    String firstCreepTimeText="1.0";
+    String firstPauseText="0";
+    String firstCreepText="direct";
+    String secondCountText="0";
+    String secondCreepTimeText="1.0";
+    String secondPauseText="10";
+    String secondCreepText="heavy";
 	public int mode;
     
     float t1;
@@ -76,14 +76,14 @@ public class CMrBot: CRelator {
     }
     public override void onGui(){
         if( level.getScene().getEditor()!=null ){
-            sh = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-270, 100, 20), sh );
-            sh2 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-300, 100, 20), sh2 );
-            sh3 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-330, 100, 20), sh3 );
-            sh4 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-360, 100, 20), sh4 );
-            s2h = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-270, 100, 20), s2h );
-            s2h2 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-300, 100, 20), s2h2 );
-            s2h3 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-330, 100, 20), s2h3 );
-            s2h4 = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-360, 100, 20), s2h4 );
+            firstCountText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-270, 100, 20), firstCountText );
+            firstCreepTimeText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-300, 100, 20), firstCreepTimeText );
+            firstPauseText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-330, 100, 20), firstPauseText );
+            firstCreepText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-120, Render.getHeight()-360, 100, 20), firstCreepText );
+            secondCountText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-270, 100, 20), secondCountText );
+            secondCreepTimeText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-300, 100, 20), secondCreepTimeText );
+            secondPauseText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-330, 100, 20), secondPauseText );
+            secondCreepText = UnityEngine.GUI.TextField( new Rect( Render.getWidth()-220, Render.getHeight()-360, 100, 20), secondCreepText );
             if( UnityEngine.GUI.Button( new Rect( Render.getWidth()-120, Render.getHeight()-180, 100, 50 ), enabled ? "AI On" : "AI Off" ) ){
                 enabled = !enabled;
             }
@@ -734,45 +734,45 @@ public class CMrBot: CRelator {
 	void calcWave()
 	{
             // Convert throws on text that is not a number, and that exception is not caught here.
-            wn = ((int)System.Convert.ToInt32( sh ));
-            wdt = ((float)System.Convert.ToDouble( sh2 ));
-            wp = ((float)System.Convert.ToDouble( sh3 ));
-			wn2 = ((int)System.Convert.ToInt32( s2h ));
-            wdt2 = ((float)System.Convert.ToDouble( s2h2 ));
-            wp2 = ((float)System.Convert.ToDouble( s2h3 ));
+            firstCount = ((int)System.Convert.ToInt32( firstCountText ));
+            firstCreepTime = ((float)System.Convert.ToDouble( firstCreepTimeText ));
+            firstPause = ((float)System.Convert.ToDouble( firstPauseText ));
+			secondCount = ((int)System.Convert.ToInt32( secondCountText ));
+            secondCreepTime = ((float)System.Convert.ToDouble( secondCreepTimeText ));
+            secondPause = ((float)System.Convert.ToDouble( secondPauseText ));
     		// An unknown type name leaves the subwave's creep type unchanged.
-    		if( sh4 == "simple" ){
+    		if( firstCreepText == "simple" ){
                 level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
                 level.getData().waves[0].subWaves[0].creepData = "simple_creep";
-        	}else if( sh4 == "fast" ){
+        	}else if( firstCreepText == "fast" ){
                     level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
                     level.getData().waves[0].subWaves[0].creepData = "fast_creep";
-        	}else if( sh4 == "heavy" ){
+        	}else if( firstCreepText == "heavy" ){
                     level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
                     level.getData().waves[0].subWaves[0].creepData = "heavy_creep";
-        	}else if( sh4 == "direct" ){
+        	}else if( firstCreepText == "direct" ){
                     level.getData().waves[0].subWaves[0].creepType = (typeof(CDirectAccelCreep));
                     level.getData().waves[0].subWaves[0].creepData = "direct_accel_creep";
             }
-			if( s2h4 == "simple" ){
+			if( secondCreepText == "simple" ){
                 level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
                 level.getData().waves[0].subWaves[1].creepData = "simple_creep";
-        	}else if( s2h4 == "fast" ){
+        	}else if( secondCreepText == "fast" ){
                     level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
                     level.getData().waves[0].subWaves[1].creepData = "fast_creep";
-        	}else if( s2h4 == "heavy" ){
+        	}else if( secondCreepText == "heavy" ){
                     level.getData().waves[0].subWaves[1].creepType = (typeof(CCreep));
                     level.getData().waves[0].subWaves[1].creepData = "heavy_creep";
-        	}else if( s2h4 == "direct" ){
+        	}else if( secondCreepText == "direct" ){
                     level.getData().waves[0].subWaves[1].creepType = (typeof(CDirectAccelCreep));
                     level.getData().waves[0].subWaves[1].creepData = "direct_accel_creep";
             }
-            level.getData().waves[0].subWaves[0].count = wn;
-            level.getData().waves[0].subWaves[0].creepTime = wdt;
-            level.getData().waves[0].subWaves[0].pauseTime = wp;
-			level.getData().waves[0].subWaves[1].count = wn2;
-            level.getData().waves[0].subWaves[1].creepTime = wdt2;
-    		level.getData().waves[0].subWaves[1].pauseTime = wp2;
+            level.getData().waves[0].subWaves[0].count = firstCount;
+            level.getData().waves[0].subWaves[0].creepTime = firstCreepTime;
+            level.getData().waves[0].subWaves[0].pauseTime = firstPause;
+			level.getData().waves[0].subWaves[1].count = secondCount;
+            level.getData().waves[0].subWaves[1].creepTime = secondCreepTime;
+    		level.getData().waves[0].subWaves[1].pauseTime = secondPause;
 			// The second subwave starts from the same hex as the first.
 			level.getData().waves[0].subWaves[1].startHex = level.getData().waves[0].subWaves[0].startHex;
             int s=sandboxProcess(0.03f,level.getData().waves[0]);
