@@ -734,12 +734,12 @@ public class CMrBot: CRelator {
 	void calcWave()
 	{
             // Convert throws on text that is not a number, and that exception is not caught here.
-            firstCount = ((int)System.Convert.ToInt32( firstCountText ));
-            firstCreepTime = ((float)System.Convert.ToDouble( firstCreepTimeText ));
-            firstPause = ((float)System.Convert.ToDouble( firstPauseText ));
-			secondCount = ((int)System.Convert.ToInt32( secondCountText ));
-            secondCreepTime = ((float)System.Convert.ToDouble( secondCreepTimeText ));
-            secondPause = ((float)System.Convert.ToDouble( secondPauseText ));
+            firstCount = System.Convert.ToInt32( firstCountText );
+            firstCreepTime = (float)System.Convert.ToDouble( firstCreepTimeText );
+            firstPause = (float)System.Convert.ToDouble( firstPauseText );
+			secondCount = System.Convert.ToInt32( secondCountText );
+            secondCreepTime = (float)System.Convert.ToDouble( secondCreepTimeText );
+            secondPause = (float)System.Convert.ToDouble( secondPauseText );
     		// An unknown type name leaves the subwave's creep type unchanged.
     		if( firstCreepText == "simple" ){
                 level.getData().waves[0].subWaves[0].creepType = (typeof(CCreep));
