@@ -779,15 +779,15 @@ public class CMrBot: CRelator {
             MonoBehaviour.print( "hp="+s.ToString()+"\n" );
     }
     /// <summary>
-    /// Replays a logged build; knd keeps the leading space from the log, and gold is taken only if
+    /// Replays a logged build; kind keeps the leading space from the log, and gold is taken only if
     /// the build can go ahead.
     /// </summary>
-    private void BT(int x, int y, string knd){
+    private void buildTower(int x, int y, string kind){
           SHex hex;
           hex.x = x;
           hex.y = y;
-          MonoBehaviour.print( "T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+knd+"\n");
-          if( knd==" active_tower")
+          MonoBehaviour.print( "T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+kind+"\n");
+          if( kind==" active_tower")
       {
           CQueueActiveTower tower = new CQueueActiveTower(level, "active_tower");
           if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
@@ -797,7 +797,7 @@ public class CMrBot: CRelator {
           }else
               tower.release();
       }
-      if( knd==" splash_tower")
+      if( kind==" splash_tower")
       {
           CSimpleExTower tower = new CSimpleExTower(level, "splash_tower");
           if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
@@ -807,7 +807,7 @@ public class CMrBot: CRelator {
           }else
               tower.release();
       }
-      if( knd==" passive_tower")
+      if( kind==" passive_tower")
       {
           CQueuePassiveTower tower = new CQueuePassiveTower(level, "passive_tower");
           if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
@@ -817,7 +817,7 @@ public class CMrBot: CRelator {
           }else
               tower.release();
       }
-      if( knd==" kick_tower")
+      if( kind==" kick_tower")
       {
           CKickTower tower = new CKickTower(level, "kick_tower");
           if( level.isHaveGold(tower.getGold()) && level.isCanBuild( hex, tower ) ){
@@ -832,7 +832,7 @@ public class CMrBot: CRelator {
     /// action() runs every 0.1 s but moments are whole seconds, so the moment2 check keeps a logged
     /// upgrade from being repeated on every tick of the same second.
     /// </summary>
-    private void UT(int x, int y){
+    private void upgradeTower(int x, int y){
           SHex hex;
           hex.x = x;
           hex.y = y;
@@ -868,11 +868,11 @@ public class CMrBot: CRelator {
             moment1=(int)level.getTime();
           if( time_log[moment1].action > 0 ){
           if( time_log[moment1].action == 1 ){
-              BT( time_log[moment1].x, time_log[moment1].y, time_log[moment1].kind );
+              buildTower( time_log[moment1].x, time_log[moment1].y, time_log[moment1].kind );
           }
           if( time_log[moment1].action == 2 )
           {
-              UT( time_log[moment1].x, time_log[moment1].y );
+              upgradeTower( time_log[moment1].x, time_log[moment1].y );
           }
           if( time_log[moment1].action == 3 && moment1!=moment2 ){
               foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
@@ -896,7 +896,7 @@ public class CMrBot: CRelator {
                       level.getWavesMgr().shiftTime();
           }
           // Ticks come every 0.1 s: a sell, begin-wave or time-scale record runs once in its second
-          // (UT keeps its own check).
+          // (upgradeTower keeps its own check).
           moment2 = moment1;
           }
         } else {
