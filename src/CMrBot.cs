@@ -64,8 +64,8 @@ public class CMrBot: CRelator {
     float t1;
     float t2;
     bool replay;
-    public int moment1;
-    public int moment2;
+    public int curMoment;
+    public int lastMoment;
 
     private bool enabled;
     private float leftTime;
@@ -125,7 +125,7 @@ public class CMrBot: CRelator {
       System.IO.StreamReader sr = null;
       try{
         replay=true;
-        moment2=-1;
+        lastMoment=-1;
         sr = new System.IO.StreamReader ("log.txt", false); 
             
         string line=string.Empty;
@@ -786,7 +786,7 @@ public class CMrBot: CRelator {
           SHex hex;
           hex.x = x;
           hex.y = y;
-          MonoBehaviour.print( "T="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+kind+"\n");
+          MonoBehaviour.print( "T="+curMoment.ToString()+" "+x.ToString()+" "+y.ToString()+"-"+kind+"\n");
           if( kind==" active_tower")
       {
           CQueueActiveTower tower = new CQueueActiveTower(level, "active_tower");
@@ -829,15 +829,15 @@ public class CMrBot: CRelator {
       }
     }
     /// <summary>
-    /// action() runs every 0.1 s but moments are whole seconds, so the moment2 check keeps a logged
+    /// action() runs every 0.1 s but moments are whole seconds, so the lastMoment check keeps a logged
     /// upgrade from being repeated on every tick of the same second.
     /// </summary>
     private void upgradeTower(int x, int y){
           SHex hex;
           hex.x = x;
           hex.y = y;
-	      if( moment1!=moment2 ){
-              MonoBehaviour.print( "U="+moment1.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
+	      if( curMoment!=lastMoment ){
+              MonoBehaviour.print( "U="+curMoment.ToString()+" "+x.ToString()+" "+y.ToString()+"\n");
               CTower tw; 
               foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
                 tw = (CTower)p;
@@ -850,7 +850,7 @@ public class CMrBot: CRelator {
                 }
               }
           }
-          moment2 = moment1;
+          lastMoment = curMoment;
     }
     /// <summary>
     /// In replay mode it runs the logged action for the current second; otherwise it builds at the
@@ -865,31 +865,31 @@ public class CMrBot: CRelator {
         }
         if( replay ){
             // Level time at or above the length of time_log would index past its end.
-            moment1=(int)level.getTime();
-          if( time_log[moment1].action > 0 ){
-          if( time_log[moment1].action == 1 ){
-              buildTower( time_log[moment1].x, time_log[moment1].y, time_log[moment1].kind );
+            curMoment=(int)level.getTime();
+          if( time_log[curMoment].action > 0 ){
+          if( time_log[curMoment].action == 1 ){
+              buildTower( time_log[curMoment].x, time_log[curMoment].y, time_log[curMoment].kind );
           }
-          if( time_log[moment1].action == 2 )
+          if( time_log[curMoment].action == 2 )
           {
-              upgradeTower( time_log[moment1].x, time_log[moment1].y );
+              upgradeTower( time_log[curMoment].x, time_log[curMoment].y );
           }
-          if( time_log[moment1].action == 3 && moment1!=moment2 ){
+          if( time_log[curMoment].action == 3 && curMoment!=lastMoment ){
               foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
                 CTower tw = (CTower)p;
-                if( !tw.isReleased() && tw.getHexX() == time_log[moment1].x && tw.getHexY() == time_log[moment1].y )
+                if( !tw.isReleased() && tw.getHexX() == time_log[curMoment].x && tw.getHexY() == time_log[curMoment].y )
                     tw.sell();
               }
           }
-          if( time_log[moment1].action == 4 && moment1!=moment2 ){
+          if( time_log[curMoment].action == 4 && curMoment!=lastMoment ){
               level.getWavesMgr().shiftTime();
           }
-          if( time_log[moment1].action == 5 && moment1!=moment2 ){
-              if( time_log[moment1].kind == " 1x" )
+          if( time_log[curMoment].action == 5 && curMoment!=lastMoment ){
+              if( time_log[curMoment].kind == " 1x" )
                         level.setScale(1);
-              if( time_log[moment1].kind == " 2x" )
+              if( time_log[curMoment].kind == " 2x" )
                         level.setScale(2);
-              if( time_log[moment1].kind == " 4x" )
+              if( time_log[curMoment].kind == " 4x" )
                         level.setScale(4);
                            
                       // Both the time-scale and begin-wave records shift the wave timer.
@@ -897,7 +897,7 @@ public class CMrBot: CRelator {
           }
           // Ticks come every 0.1 s: a sell, begin-wave or time-scale record runs once in its second
           // (upgradeTower keeps its own check).
-          moment2 = moment1;
+          lastMoment = curMoment;
           }
         } else {
 	    // Builds at (x1,y1) before the maps are reset, so the spot used here is the one picked on
