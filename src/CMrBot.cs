@@ -43,8 +43,8 @@ public class CMrBot: CRelator {
     /// </summary>
     int l_x = 14;
     int l_y = 7;
-    int x1;
-    int y1;
+    int bestX;
+    int bestY;
     int firstCount;
     float firstCreepTime;
     float firstPause;
@@ -318,7 +318,7 @@ public class CMrBot: CRelator {
               if( level.getWavesMgr().getCurWave() < 1 )
                         s=10;
               // The tower on the spot picked for the next build is not upgraded.
-              if( tw.getHexX() != x1 || tw.getHexY() != y1 )
+              if( tw.getHexX() != bestX || tw.getHexY() != bestY )
               if( s<1 ){
                 level.changeGold( -tw.getUpgradeGold() );
                 tw.upgrade();
@@ -353,13 +353,13 @@ public class CMrBot: CRelator {
               if( map_way[i,j] > best_way && level.isCanBuild( hex, waytower ) )
               {
                      best_way = map_way[i,j];
-                     x1=i;
-                     y1=j;
+                     bestX=i;
+                     bestY=j;
               }
               waytower.release();
           }
-          MonoBehaviour.print("bw="+best_way.ToString()+" "+x1.ToString()+","+
-                        y1.ToString());
+          MonoBehaviour.print("bw="+best_way.ToString()+" "+bestX.ToString()+","+
+                        bestY.ToString());
    }
     /// <summary>
     /// Picks the buildable hex with the highest getPoint and dumps the whole score grid to lg.txt,
@@ -382,13 +382,13 @@ public class CMrBot: CRelator {
               if( getPoint(i,j) > best_point && level.isCanBuild( hex, waytower ) )
               {
                      best_point = getPoint(i,j);
-                     x1=i;
-                     y1=j;
+                     bestX=i;
+                     bestY=j;
               }
               waytower.release();
           }
         writer.WriteLine();
-        writer.Write( "="+best_point+" "+x1+"x"+y1 );
+        writer.Write( "="+best_point+" "+bestX+"x"+bestY );
         writer.Close();	  
     }
     /// <summary>
@@ -452,7 +452,7 @@ public class CMrBot: CRelator {
       }
 	  }
       writer.WriteLine();
-      writer.Write( "="+best_point+" "+x1+"x"+y1 );
+      writer.Write( "="+best_point+" "+bestX+"x"+bestY );
       writer.Close();    
     }
     /// <summary>
@@ -858,8 +858,8 @@ public class CMrBot: CRelator {
     /// </summary>
     private void action(){
         SHex hex;
-        hex.x = x1;
-        hex.y = y1;
+        hex.x = bestX;
+        hex.y = bestY;
         if( t0==null ){
             t0 = new CStaticText( level.getScene().getFont1() );
         }
@@ -900,7 +900,7 @@ public class CMrBot: CRelator {
           lastMoment = curMoment;
           }
         } else {
-	    // Builds at (x1,y1) before the maps are reset, so the spot used here is the one picked on
+	    // Builds at (bestX,bestY) before the maps are reset, so the spot used here is the one picked on
 	    // the previous tick.
 	    if( best_way > 0 && mode == 0 ){
           CQueueActiveTower tower = new CQueueActiveTower(level, "active_tower");
@@ -923,13 +923,13 @@ public class CMrBot: CRelator {
           MonoBehaviour.print("wave "+level.getWavesMgr().getCurWave().ToString()+" ");
           MonoBehaviour.print("Creeps move\n");
           // Order matters: map_way must be filled before the labels are drawn and before
-          // find_best_way picks x1,y1.
+          // find_best_way picks bestX,bestY.
           check_ways2();
           set_hex_text();
           CQueueActiveTower waytower = new CQueueActiveTower(level, "active_tower");
           find_best_way();
           waytower.release();
-          MonoBehaviour.print(best_way.ToString()+" "+x1.ToString()+","+y1.ToString());
+          MonoBehaviour.print(best_way.ToString()+" "+bestX.ToString()+","+bestY.ToString());
             if( mode == 0 ){
                 upgrade_and_sell();
                 
