@@ -129,7 +129,7 @@ public class CMrBot: CRelator {
         sr = new System.IO.StreamReader ("log.txt", false); 
             
         string line=string.Empty;
-        string[] s_rec, kind;
+        string[] s_rec, coords;
         int moment=0;
         MonoBehaviour.print( "Read begin \n");
         while (!sr.EndOfStream) {
@@ -149,21 +149,21 @@ public class CMrBot: CRelator {
                         // action per second survives.
                         time_log[moment].action=1;
                         time_log[moment].kind=s_rec[3];
-                        kind=s_rec[4].Split(',');
-                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
-                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                        coords=s_rec[4].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(coords[0]);
+                        time_log[moment].y=System.Convert.ToInt16(coords[1]);
                     }
                     if( s_rec[2]==" upgrade" ){
                         time_log[moment].action=2;
-                        kind=s_rec[3].Split(',');
-                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
-                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                        coords=s_rec[3].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(coords[0]);
+                        time_log[moment].y=System.Convert.ToInt16(coords[1]);
                     }
                     if( s_rec[2]==" sell" ){
                         time_log[moment].action=3;
-                        kind=s_rec[3].Split(',');
-                        time_log[moment].x=System.Convert.ToInt16(kind[0]);
-                        time_log[moment].y=System.Convert.ToInt16(kind[1]);
+                        coords=s_rec[3].Split(',');
+                        time_log[moment].x=System.Convert.ToInt16(coords[0]);
+                        time_log[moment].y=System.Convert.ToInt16(coords[1]);
                     }
                     if( s_rec[2]==" beginwave" ){
                         time_log[moment].action=4;
