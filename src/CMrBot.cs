@@ -512,12 +512,12 @@ public class CMrBot: CRelator {
             for( int j1=0; j1<l_y; j1++){
             if( i1%2==1 && j1==l_y-1 )
                 continue;
-            SHex chw, chw1;
-            chw1.x = i1;
-            chw1.y = j1;
-			chw.x = tw.getHexX();
-			chw.y = tw.getHexY();
-			if( getDist(chw,chw1) < 1.5f )
+            SHex towerHex, gridHex;
+            gridHex.x = i1;
+            gridHex.y = j1;
+			towerHex.x = tw.getHexX();
+			towerHex.y = tw.getHexY();
+			if( getDist(towerHex,gridHex) < 1.5f )
 				ways_sum+=map[i1,j1];
 			}
 			}
@@ -657,12 +657,12 @@ public class CMrBot: CRelator {
             for( int j1=0; j1<l_y; j1++){
             if( i1%2==1 && j1==l_y-1 )
                 continue;
-            SHex chw, chw1;
-            chw1.x = i1;
-            chw1.y = j1;
-			chw.x = tw.getHexX();
-			chw.y = tw.getHexY();
-			if( getDist(chw,chw1) < 1.5f )
+            SHex towerHex, gridHex;
+            gridHex.x = i1;
+            gridHex.y = j1;
+			towerHex.x = tw.getHexX();
+			towerHex.y = tw.getHexY();
+			if( getDist(towerHex,gridHex) < 1.5f )
 				ways_sum+=map[i1,j1];
 			}
 			}
@@ -712,12 +712,12 @@ public class CMrBot: CRelator {
             for( int j1=0; j1<l_y; j1++){
             if( i1%2==1 && j1==l_y-1 )
                 continue;
-            SHex chw, chw1;
-            chw1.x = i1;
-            chw1.y = j1;
-			chw.x = tw.getHexX();
-			chw.y = tw.getHexY();
-			if( getDist(chw,chw1) < tw.getRadius() )
+            SHex towerHex, gridHex;
+            gridHex.x = i1;
+            gridHex.y = j1;
+			towerHex.x = tw.getHexX();
+			towerHex.y = tw.getHexY();
+			if( getDist(towerHex,gridHex) < tw.getRadius() )
 				tower_sum+=map[i1,j1];
 			}
 			}
