@@ -61,8 +61,8 @@ public class CMrBot: CRelator {
     String secondCreepText="heavy";
 	public int mode;
     
-    float t1;
-    float t2;
+    float recStartTime;
+    float recTime;
     bool replay;
     public int curMoment;
     public int lastMoment;
@@ -616,7 +616,7 @@ public class CMrBot: CRelator {
       SHex hex, hex2;
       System.IO.StreamWriter writer = new System.IO.StreamWriter ("way.txt", false);
 	  if( iter==0 )
-			t1 = Time.time;
+			recStartTime = Time.time;
       for( int i=0; i<l_x; i++){
         for( int j=0; j<l_y; j++){
             if( i%2==1 && j==l_y-1 )
@@ -677,10 +677,10 @@ public class CMrBot: CRelator {
       }
 	  }
 	  if( iter==2 ){
-			t2 = Time.time-t1;
+			recTime = Time.time-recStartTime;
           writer.WriteLine();
           }
-      writer.WriteLine(t2.ToString());
+      writer.WriteLine(recTime.ToString());
 	  writer.Close();
 	  return iter+1;
     }
