@@ -233,7 +233,7 @@ public class CMrBot: CRelator {
         Fwk.getSndMgr().setEnabled(true);
         return l.getLifes();
     }
-    public void setPoint(int x, int y, float k)
+    public void addPoint(int x, int y, float k)
     {
       map[x,y]+=k;
     }
@@ -495,7 +495,7 @@ public class CMrBot: CRelator {
 					// on, and once ps reaches 1 every further hex gets 1.1.
 					float ps=10f;
                     foreach( SHex cesHex in esPath ){ 
-                                setPoint(cesHex.x,cesHex.y, (10+ps)/10 );
+                                addPoint(cesHex.x,cesHex.y, (10+ps)/10 );
 								if( ps > 1 )
 									ps-=1;
                     }
@@ -641,7 +641,7 @@ public class CMrBot: CRelator {
                 if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT) ){
 					float ps=10f;
                     foreach( SHex cesHex in esPath ){ 
-                                setPoint(cesHex.x,cesHex.y, (10+ps)/10 );
+                                addPoint(cesHex.x,cesHex.y, (10+ps)/10 );
 								if( ps > 1 )
 									ps-=1;
                     }
@@ -698,7 +698,7 @@ public class CMrBot: CRelator {
                 string sf = string.Empty;
                 if( level.getGraph().calcPath( hex, level.getCupHex(), esPath, E_SEARCH.DEFAULT ) ){
                     foreach( SHex cesHex in esPath ){ 
-                    setPoint(cesHex.x,cesHex.y,1);
+                    addPoint(cesHex.x,cesHex.y,1);
                     }
                     sf+="\n";
                 }

@@ -78,8 +78,8 @@ public class EditorTests
 	{
 		// Odd columns sit half a row up, so (2,2)'s side neighbours are (1,1), (1,2), (3,1) and (3,2).
 		CMrBot bot = new CMrBot(null);
-		bot.setPoint(1, 1, 1);
-		bot.setPoint(3, 2, 10);
+		bot.addPoint(1, 1, 1);
+		bot.addPoint(3, 2, 10);
 		Assert.Equal(11, bot.getPoint(2, 2));
 		bot.release();
 	}
