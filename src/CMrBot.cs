@@ -220,18 +220,18 @@ public class CMrBot: CRelator {
         // stream, so the position must be rewound first.
         level.saveToStream( outStream, true );
         outStream.Position = 0;
-        CLevel l = new CLevel( level.getScene(), level.getName(), outStream );
-        l.setData( levelData );
+        CLevel copy = new CLevel( level.getScene(), level.getName(), outStream );
+        copy.setData( levelData );
         outStream.Close();
         // Runs without a time limit; it returns only when the copy stops playing.
-        while( l.isPlaying() ){
-            l.process( false );
+        while( copy.isPlaying() ){
+            copy.process( false );
         }
-        l.release();
-        l.getGame().getCollector().enable();
+        copy.release();
+        copy.getGame().getCollector().enable();
         Timer.disableManual();
         Fwk.getSndMgr().setEnabled(true);
-        return l.getLifes();
+        return copy.getLifes();
     }
     public void addPoint(int x, int y, float k)
     {
