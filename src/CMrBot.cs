@@ -468,8 +468,8 @@ public class CMrBot: CRelator {
                 continue;  
             // map is cleared for every candidate, because each probe placement gives a different
             // path.
-            for(int i1=0;i1<14;i1++)
-                for(int j1=0;j1<7;j1++)
+            for(int i1=0;i1<l_x;i1++)
+                for(int j1=0;j1<l_y;j1++)
                     map[i1,j1]=0f;
             hex2.x = i;
             hex2.y = j;
@@ -621,8 +621,8 @@ public class CMrBot: CRelator {
         for( int j=0; j<l_y; j++){
             if( i%2==1 && j==l_y-1 )
                 continue;  
-            for(int i1=0;i1<14;i1++)
-                for(int j1=0;j1<7;j1++)
+            for(int i1=0;i1<l_x;i1++)
+                for(int j1=0;j1<l_y;j1++)
                     map[i1,j1]=0f;
             hex2.x = i;
             hex2.y = j;
@@ -913,8 +913,8 @@ public class CMrBot: CRelator {
 	    }
           // All maps and best values are cleared each tick so that scores from the last board
           // layout do not carry over.
-          for( int i=0; i<14; i++)
-          for( int j=0; j<7; j++){ 
+          for( int i=0; i<l_x; i++)
+          for( int j=0; j<l_y; j++){ 
             map[i,j]=0;
             map_way[i,j]=0;
 			map_line[i,j]=0;            
