@@ -305,8 +305,8 @@ public class CMrBot: CRelator {
     /// best_point/1.1.
     /// </summary>
     void upgrade_and_sell(){
-      int s=0;
-      int t=0;
+      int upgrades=0;
+      int sales=0;
       CTower tw; 
       foreach( IParty p in level.getPartys( E_PARTY.TOWER ) ){
           tw = (CTower)p;
@@ -314,22 +314,22 @@ public class CMrBot: CRelator {
               && getPoint(tw.getHexX(),tw.getHexY()) > best_point/1.1f && best_point > 0
               && level.isHaveGold( tw.getUpgradeGold() ))
            { 
-              // Before the first wave s is set past the limit, so nothing is upgraded then.
+              // Before the first wave upgrades is set past the limit, so nothing is upgraded then.
               if( level.getWavesMgr().getCurWave() < 1 )
-                        s=10;
+                        upgrades=10;
               // The tower on the spot picked for the next build is not upgraded.
               if( tw.getHexX() != bestX || tw.getHexY() != bestY )
-              if( s<1 ){
+              if( upgrades<1 ){
                 level.changeGold( -tw.getUpgradeGold() );
                 tw.upgrade();
-                s++;
+                upgrades++;
               }
            }
-          t=10;
-          if( getPoint(tw.getHexX(),tw.getHexY()) == 0 && best_point > 0 && t<5 )
+          sales=10;
+          if( getPoint(tw.getHexX(),tw.getHexY()) == 0 && best_point > 0 && sales<5 )
              if( !tw.isReleased() ){
                 tw.sell();
-                t++;
+                sales++;
              }
       }
     }
