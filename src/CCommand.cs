@@ -2,7 +2,7 @@ using UnityEngine;
 
 // Комманда разбитая по пробелам
 public class CCommand {
-	private string[] s;
+	private string[] tokens;
 	
 	// Создание из строки
 	public CCommand( string str ){
@@ -13,24 +13,24 @@ public class CCommand {
 
 	// Проверка по первому ключу
 	public bool isEqual( string str ){
-		return s[0] == str;
+		return tokens[0] == str;
 	}
 	
 	// Проверка опции на присутствие
 	public bool isOptionExists( string opt ){
 		// Searches only the last token, as a case-insensitive substring, so opt "v" matches a last
 		// token "verbose".
-		return s[ s.Length - 1 ].ToLower().LastIndexOf( opt.ToLower() ) >= 0;
+		return tokens[ tokens.Length - 1 ].ToLower().LastIndexOf( opt.ToLower() ) >= 0;
 	}
 	
 	// Получить компонент
 	public string get( int index ){
-		return s[index];
+		return tokens[index];
 	}
 
 	// Количество аргументов
 	public int getCount(){
-		return s.Length;
+		return tokens.Length;
 	}
 	
 	// Разбить команду на компоненты
@@ -53,9 +53,9 @@ public class CCommand {
 		// With zero or one token the string is kept whole, surrounding spaces included; an empty
 		// string gives one empty token.
 		if( count <= 1 ){
-			s = new string[] { str };
+			tokens = new string[] { str };
 		} else {
-			s = new string[ count ];
+			tokens = new string[ count ];
 			int last = 0;
 			ignore = false;
 			count = 0;
@@ -63,7 +63,7 @@ public class CCommand {
 				if( ignore ){
 					if( str[i] == ' ' ){
 						ignore = false;
-						s[count] = str.Substring( last, i - last );
+						tokens[count] = str.Substring( last, i - last );
 						count++;						
 					}
 				} else {
@@ -75,7 +75,7 @@ public class CCommand {
 				
 				// A token that runs to the end of the string has no trailing space to close it.
 				if( ignore && i == str.Length - 1 && str[i] != ' ' ){
-					s[count] = str.Substring( last, i - last + 1 );
+					tokens[count] = str.Substring( last, i - last + 1 );
 					count++;
 				}
 			}
