@@ -61,7 +61,7 @@ public class CLoc
 		}
 	}
 
-	public bool areYouOK()
+	public bool isRussian()
 	{
 		return "ru" == getLanguage();
 	}

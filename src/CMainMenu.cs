@@ -125,8 +125,8 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 		
 		int sizeFrame = 10;
 		// Social buttons appear at max level 5 (Facebook) and 10 (Twitter), and never when the
-		// localisation's areYouOK() holds.
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().areYouOK())
+		// localisation's isRussian() holds.
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 5 && !scene.getMgr().getLoc().isRussian())
 		{
 			// Frame 10 marks a claimed reward and 26 an unclaimed one; Twitter uses 11 and 27 the
 			// same way.
@@ -139,7 +139,7 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 				btnFacebook.setPosite2(btnFacebook.getSizeX()*(0.5f+border), Render.getHeight() - btnFacebook.getFrameSizeY(sizeFrame)*(0.5f+border));
 		}
 		
-		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().areYouOK())
+		if (scene.getMgr().getGame().getStore().getMaxLevel() >= 10 && !scene.getMgr().getLoc().isRussian())
 		{
 			int frame = scene.getMgr().getStore().specsForTwitter?11:27;
 			btnTwitter = new CScaleButton(DB.MENU_BIN, "@x/gui/menu.png", DB.SELECT_SND, null, this, ACTION_TWITTER, -1, frame, frame, frame);
@@ -426,7 +426,7 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 		} else
 		if (actId == ACTION_TELLFRIEND)
 		{
-			if (scene.getMgr().getLoc().areYouOK())
+			if (scene.getMgr().getLoc().isRussian())
 			{
 				state = E_STATE.TELL_ODNOKLASSNIKI;
 				scene.modeOdnoclassnikiInvite();
