@@ -848,9 +848,9 @@ public class CDebugConsole : CRelator, IConsole
             changed = false;
 
             sumHeight = 0;
-            foreach (CRecord string_ in records)
+            foreach (CRecord record in records)
             {
-                float height = GUI.skin.GetStyle("Label").CalcHeight(new GUIContent(string_.str), rect.width);
+                float height = GUI.skin.GetStyle("Label").CalcHeight(new GUIContent(record.str), rect.width);
 
                 sumHeight += height;
             }
@@ -861,14 +861,14 @@ public class CDebugConsole : CRelator, IConsole
         // rect.y starts at the bottom of the log area in GUI coordinates and shifts down by the
         // overflow times absLocate. For example, sumHeight 1000 and outRect.height 550 give 480;
         // at 0.5 that moves 240 and brings older records into view at the top.
-        foreach (CRecord string_ in records)
+        foreach (CRecord record in records)
         {
-            rect.height = GUI.skin.GetStyle("Label").CalcHeight(new GUIContent(string_.str), rect.width);
+            rect.height = GUI.skin.GetStyle("Label").CalcHeight(new GUIContent(record.str), rect.width);
             rect.y -= rect.height;
 
             // The Label style is shared, so its colour is set again before every record.
-            GUI.skin.GetStyle("Label").normal.textColor = getRecordColor(string_.type);
-            GUI.Label(rect, string_.str);
+            GUI.skin.GetStyle("Label").normal.textColor = getRecordColor(record.type);
+            GUI.Label(rect, record.str);
         }
 
         //*********
