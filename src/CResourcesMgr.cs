@@ -370,9 +370,9 @@ public class CResourcesMgr : CRelator
                                 stopwatch.Stop();
                                 // Whole milliseconds converted to seconds, e.g. 1534 ms becomes
                                 // 1.534.
-                                float tt = (float)(stopwatch.ElapsedMilliseconds / 1000.0);
+                                float loadTime = (float)(stopwatch.ElapsedMilliseconds / 1000.0);
                                 stopwatch = null;
-                                message("resource name '" + Path.GetFileName(caches.First.Value) + "' load time: " + tt);
+                                message("resource name '" + Path.GetFileName(caches.First.Value) + "' load time: " + loadTime);
                             }
 
                             caches.RemoveFirst();
