@@ -14,7 +14,7 @@ public class CLoc
 	{
 		try
 		{
-			return(string)texts[key];
+			return texts[key];
 		}
 		catch
 		{
@@ -30,7 +30,7 @@ public class CLoc
 
 	public string getLanguage()
 	{
-		return((CUserConfig)Config.getUserConfig()).languages[langIndex];
+		return Config.getUserConfig().languages[langIndex];
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ public class CLoc
 	{
 		langIndex++;
 
-		if(langIndex >= ((CUserConfig)Config.getUserConfig()).languages.Length)
+		if(langIndex >= Config.getUserConfig().languages.Length)
 		{
 			langIndex = 0;
 		}
@@ -52,9 +52,9 @@ public class CLoc
 	/// </summary>
 	public void setLanguage(string newLang)
 	{
-		for(int i = 0; i < ((CUserConfig)Config.getUserConfig()).languages.Length; ++i)
+		for(int i = 0; i < Config.getUserConfig().languages.Length; ++i)
 		{
-			if(newLang == ((CUserConfig)Config.getUserConfig()).languages[i])
+			if(newLang == Config.getUserConfig().languages[i])
 			{
 				langIndex = i;
 			}
