@@ -298,7 +298,7 @@ public static class Ini
 
 					// Low byte first, so bytes 0x41,0x00 give 'A'. A trailing odd byte is treated
 					// as end of stream.
-					symbol = (char)((byte)s1 + ((byte)s2 << 8));
+					symbol = (char)(s1 + (s2 << 8));
 					return true;
 				}
 			}
@@ -318,7 +318,7 @@ public static class Ini
 
 			if (s2>=0) {
 
-				int s = (byte)s1 + ((byte)s2 << 8);
+				int s = s1 + (s2 << 8);
 
 				// Bytes FF FE, read low byte first, give 0xFEFF. The mark is consumed and is not
 				// part of the text.
