@@ -111,7 +111,7 @@ public class CBlockCreep : CKickCreep
     public override void process()
     {
         base.process();
-        if (state == 1)
+        if (state == E_STATE.MOVE)
         {
             // Once per creep, on falling below 20% HP, a coin flip may switch it to the
             // nearest-tower choice and re-path at once.
@@ -129,7 +129,7 @@ public class CBlockCreep : CKickCreep
                     restartMove();
                 else if ((victim.getPosite2() - getPosite2()).magnitude < realRadius)
                 {
-                    state = 5;
+                    state = E_STATE.BLOCK;
                     rotateAnim(blockAnimIndex);
                     playAnim();
                     float angle = Utils.calcAngleDeg(getPosite2(), victim.getPosite2());
@@ -149,12 +149,12 @@ public class CBlockCreep : CKickCreep
                 }
             }
         }
-        else if (state == 5)
+        else if (state == E_STATE.BLOCK)
         {
             // The null check is needed because victim is cleared on entering WAIT_DIE.
             if (victim != null && victim.isReleased())
             {
-                state = 1;
+                state = E_STATE.MOVE;
                 blockState = E_BLOCK_STATE.WAIT_START;
                 pushTower = false;
                 restartMove();

@@ -19,12 +19,12 @@ public class CBodyCreep : CKickCreep
     public override void process()
     {
         base.process();
-        if (state == 1)
+        if (state == E_STATE.MOVE)
         {
             leftTime -= Timer.delta;
             if (leftTime <= 0)
             {
-                state = 2;
+                state = E_STATE.POSING;
                 leftTime = getData<CBodyCreepData>().waitTime;
                 if (Rand.getBool())
                     rotateAnim(poseAnim1Index);
@@ -33,12 +33,12 @@ public class CBodyCreep : CKickCreep
                 playAnim();
             }
         }
-        else if (state == 2)
+        else if (state == E_STATE.POSING)
         {
             leftTime -= Timer.delta;
             if (leftTime <= 0)
             {
-                state = 1;
+                state = E_STATE.MOVE;
                 leftTime = getData<CBodyCreepData>().moveTime;
                 rotateAnim(moveAnimIndex);
                 playAnim(true);
@@ -55,7 +55,7 @@ public class CBodyCreep : CKickCreep
     }
     public bool isPosing()
     {
-        return state == 2;
+        return state == E_STATE.POSING;
     }
     public override bool attack(float damage, CShell shell)
     {
