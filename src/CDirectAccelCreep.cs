@@ -96,7 +96,7 @@ public class CDirectAccelCreep : CKickCreep
 
 	protected override void onTarget()
 	{
-		int state = -1;
+		int direct = -1;
 
 		// Direction codes 0-5 stand for the six neighbouring hexes and 6-11 for the hexes two
 		// steps away; -1 means the next hex is not one of these.
@@ -104,7 +104,7 @@ public class CDirectAccelCreep : CKickCreep
 		{
 			if (getHex().getNeight(i) == path.First.Value)
 			{
-				state = i;
+				direct = i;
 				break;
 			}
 			else
@@ -112,16 +112,16 @@ public class CDirectAccelCreep : CKickCreep
 				int next = (i + 1) % 6;
 				if (getHex().getNeight(i).getNeight(next) == path.First.Value)
 				{
-					state = 6 + next;
+					direct = 6 + next;
 				}
 			}
 		}
 
 		// Every change of direction resets the speed to the minimum and brings back the
 		// acceleration animation, so only straight runs build up speed.
-		if (lastDirect != state)
+		if (lastDirect != direct)
 		{
-			lastDirect = state;
+			lastDirect = direct;
 			speed = minSpeed;
 
 			if (moveAnimIndex != accelAnimIndex)
