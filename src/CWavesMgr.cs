@@ -243,11 +243,11 @@ public class CWavesMgr : CObject {
                         // leaves HP untouched.
                         if(level.getGame().getStore().getCurEpisode() < 2)
                         {
-                            float mnozh = 1f - level.getGame().getStore().getCurLevelData().replays / 2 * 0.05f;
-                            if (mnozh < 0.75f) mnozh = 0.75f;
-                            if (mnozh < 1)
+                            float hpKoef = 1f - level.getGame().getStore().getCurLevelData().replays / 2 * 0.05f;
+                            if (hpKoef < 0.75f) hpKoef = 0.75f;
+                            if (hpKoef < 1)
                             {
-                                creep.multiplyMaxHp(mnozh);
+                                creep.multiplyMaxHp(hpKoef);
                             }
                         }
 
