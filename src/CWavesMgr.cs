@@ -67,23 +67,23 @@ public class CWavesMgr : CObject {
 	}
 
 	public void draw() {
-		for(LinkedListNode<CBus> free = buses.First; free != null; free = free.Next) {
-			free.Value.draw();
+		for(LinkedListNode<CBus> busNode = buses.First; busNode != null; busNode = busNode.Next) {
+			busNode.Value.draw();
 		}
 	}
 
 	public void process() {
-		LinkedListNode<CBus> free = buses.First;
-		while(free != null) {
-			free.Value.process();
-			if(free.Value.isDone()) {
-				LinkedListNode<CBus> next = free.Next;
+		LinkedListNode<CBus> busNode = buses.First;
+		while(busNode != null) {
+			busNode.Value.process();
+			if(busNode.Value.isDone()) {
+				LinkedListNode<CBus> next = busNode.Next;
 
-				free.Value.release();
-				buses.Remove(free);
-				free = next;
+				busNode.Value.release();
+				buses.Remove(busNode);
+				busNode = next;
 			} else {
-				free = free.Next;
+				busNode = busNode.Next;
 			}
 		}
 
@@ -307,20 +307,20 @@ public class CWavesMgr : CObject {
 			// The level gets the pause-based amount, before the buses' limit can lower it.
 			level.addShiftTime( min );
 
-			LinkedListNode<CBus> free = buses.First;
-			while(free != null) {
-				float newMin = free.Value.getShiftTime();
+			LinkedListNode<CBus> busNode = buses.First;
+			while(busNode != null) {
+				float newMin = busNode.Value.getShiftTime();
 				if(min > newMin) {
 					min = newMin;
 				}
 
-				free = free.Next;
+				busNode = busNode.Next;
 			}
 
-			free = buses.First;
-			while(free != null) {
-				free.Value.shift( min );
-				free = free.Next;
+			busNode = buses.First;
+			while(busNode != null) {
+				busNode.Value.shift( min );
+				busNode = busNode.Next;
 			}
 
 			level.getGame().getCollector().onWaveShift( min );
