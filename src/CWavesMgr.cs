@@ -104,12 +104,12 @@ public class CWavesMgr : CObject {
                     string towerForShow = string.Empty;
                     int numwaveForShow = 0;
                     // If several entries match the current level, the last one wins.
-                    for (int i = 0, imax = DB.irtMassive.Length; i < imax; i++)
+                    for (int i = 0, imax = DB.towerIntros.Length; i < imax; i++)
                     {
-                        if (level.getGame().getStore().getCurLevel() == DB.irtMassive[i].level)
+                        if (level.getGame().getStore().getCurLevel() == DB.towerIntros[i].level)
                         {
-                            towerForShow = DB.irtMassive[i].name;
-                            numwaveForShow = DB.irtMassive[i].wave;
+                            towerForShow = DB.towerIntros[i].name;
+                            numwaveForShow = DB.towerIntros[i].wave;
                         }
                     }
 

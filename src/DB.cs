@@ -14,13 +14,13 @@ public static class DB
 	/// <summary>
 	/// A tower shown to the player (by its info panel) at a wave of a level.
 	/// </summary>
-	public struct SIrtData
+	public struct STowerIntroData
 	{
 		public int level;
 		public string name;
 		public int wave;
 
-		public SIrtData(int _level, string _name, int _wave)
+		public STowerIntroData(int _level, string _name, int _wave)
 		{
 			level = _level;
 			name = _name;
@@ -81,7 +81,7 @@ public static class DB
 
 	public static readonly Color GOLD_COLOR = new Color(1f, 0.85f, 0f, 1f);
 
-	public static SIrtData[] irtMassive;
+	public static STowerIntroData[] towerIntros;
 
 	////////////////////////////////////////////////////////////////////////////////////////////////////
 
@@ -125,14 +125,14 @@ public static class DB
 			datas[bonuses[i].dataName] = bonus;
 		}
 
-		irtMassive = new SIrtData[] {
-			new SIrtData(0, "active_tower", 0),
-			new SIrtData(2, "splash_tower", 1),
-			new SIrtData(4, "kick_tower", 1),
-			new SIrtData(6, "cheer_tower", 1),
-			new SIrtData(8, "passive_tower", 1),
-			new SIrtData(11, "bowling_tower", 1),
-			new SIrtData(14, "capitan_tower", 1),
+		towerIntros = new STowerIntroData[] {
+			new STowerIntroData(0, "active_tower", 0),
+			new STowerIntroData(2, "splash_tower", 1),
+			new STowerIntroData(4, "kick_tower", 1),
+			new STowerIntroData(6, "cheer_tower", 1),
+			new STowerIntroData(8, "passive_tower", 1),
+			new STowerIntroData(11, "bowling_tower", 1),
+			new STowerIntroData(14, "capitan_tower", 1),
 		};
 	}
 
