@@ -64,8 +64,8 @@ public class CCreep : CGridParty
         guiHp = new CGuiHP(getSizeX() * 0.7f);
         guiHp.setPercent(1f);
         guiHp.setGraphics(_level.getFrontGraphics());
-        deltaGuiHp.x = new Vector3(-guiHp.getCenterX(), 0, 0).x;
-        deltaGuiHp.z = new Vector3(0, getFrameMaxY(getMainFrame())).y;
+        deltaGuiHp.x = -guiHp.getCenterX();
+        deltaGuiHp.z = getFrameMaxY(getMainFrame());
         deltaGuiHp.y = 0;
         boom = new CSprite(DB.DEATH_BIN, DB.DEATH_PNG);
         boom.setGraphics(getLevel().getFrontGraphics());
