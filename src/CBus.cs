@@ -80,17 +80,17 @@ public class CBus : CSprite
 	    // set position.
 		if(level.getGrid().getCountX() > 1 && targetHex.x % 2 != 0)
 		{
-			SHex x1y1 = targetHex;
+			SHex stopHex = targetHex;
 			// On odd columns the stop row comes from a neighbouring column, stepping one row
 			// further when the target is the column's last row.
-			if(x1y1.x > 1)
-				x1y1.x--;
+			if(stopHex.x > 1)
+				stopHex.x--;
 			else
-				x1y1.x++;
+				stopHex.x++;
 
 			if(targetHex.y == level.getGrid().getCountY(targetHex.x) - 1)
-				x1y1.y++;
-			setPositeY(level.getGrid().fromHex(x1y1).y);
+				stopHex.y++;
+			setPositeY(level.getGrid().fromHex(stopHex).y);
 		}
 
 		else
