@@ -166,7 +166,7 @@ public class CBus : CSprite
 	{
         // Reinit is allowed until passengers are loading, since it depends on enum order through
         // UPLOAD.
-        return (int)state <= (int)E_STATE.UPLOAD;
+        return state <= E_STATE.UPLOAD;
 	}
 
 	public bool isWait()
