@@ -133,9 +133,9 @@ public class CAuditory : CAuditoryEvents
 					if (chairs[i].humans[j] != null)
 					{
 						if (waveFromTop)
-							a = angle + ((float)(i / 3)) * delta;
+							a = angle + (i / 3) * delta;
 						else
-							a = angle + ((float)(chairs.Length / 3 - i / 3 - 1)) * delta;
+							a = angle + (chairs.Length / 3 - i / 3 - 1) * delta;
 						if (waveFromRight)
 							a -= (banner.getSizeX() - chairs[i].humans[j].delta.x) / HORIZONTAL_KOEF;
 						else
