@@ -106,9 +106,9 @@ public abstract class CAuditoryEvents : CParty, ILevelCollector
 				{
 					removed = true;
 					reactionOff();
-					LinkedListNode<CEvent> del = node.Next;
+					LinkedListNode<CEvent> next = node.Next;
 					events.Remove(node);
-					node = del;
+					node = next;
 				}
 			}
 			if (!removed)
