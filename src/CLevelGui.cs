@@ -261,7 +261,7 @@ public class CLevelGui : CObject, IActionsReceiver, ITouchHierarchi, IEmptyTouch
 
 			// After the last level the way goes back to the menu; a new episode begins with its
 			// comic.
-			if (store.getCurLevel() + 1 >= 40)
+			if (store.getCurLevel() + 1 >= CStore.LEVELS_COUNT)
 				scene.getMgr().switchScene(typeof(CMenuScene));
 			else
 			{
