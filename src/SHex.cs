@@ -35,7 +35,7 @@ public struct SHex {
 	/// (1,0) both give sqrt(12), about 3.46, so all neighbours are equidistant.
 	/// </summary>
 	public float getDistance( int _x, int _y ) {
-		float tmp_koef = Mathf.Pow(3, 0.5f);
+		float sqrt3 = Mathf.Pow(3, 0.5f);
 
 		Vector2 pos;
 		if(x % 2 == 0) {
@@ -53,8 +53,8 @@ public struct SHex {
 		}		
 		pos2.x = _x * 3 + 2;
 		
-		pos2.y *= tmp_koef;
-		pos.y *= tmp_koef;
+		pos2.y *= sqrt3;
+		pos.y *= sqrt3;
 
 		Vector2 dif = pos - pos2;
 
