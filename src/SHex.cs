@@ -127,7 +127,7 @@ public struct SHex {
             return 3;
         }
 
-        return num; ;
+        return num;
     }
 
 	public static SHex getNeight( SHex hex, int num ) {
