@@ -25,7 +25,7 @@ class CFindCreep : CGridFinder {
             // A CBodyCreep's priority is its distance divided by 1000, so 250 becomes 0.25.
             if (party.GetType() == typeof(CBodyCreep))
             {
-                priority = 0 + getDistance() / 1000; //обновление приоритета
+                priority = getDistance() / 1000; //обновление приоритета
             }
             else
             {
