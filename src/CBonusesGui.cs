@@ -17,7 +17,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 	private CBonusButton[] buttons;
 	private SMakeObjectData[] datas;
 	private CButton btnAuto;
-	private int freeze;
+	private int freezeIndex;
 
 	public CBonusesGui(CLevelGui _gui)
 	{
@@ -32,7 +32,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 
 		datas = new SMakeObjectData[count];
 		buttons = new CBonusButton[count];
-		freeze = -1;
+		freezeIndex = -1;
 		count = 0;
 
 		// A column on the right side, from the bottom up, 84 pixels apart: all six fit under the HUD.
@@ -51,7 +51,7 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 
 			if (all[i].type == typeof(CFreezeBonus))
 			{
-				freeze = count;
+				freezeIndex = count;
 				btnAuto = new CButton(CMenuScene.SCENES_BIN, CMenuScene.SCENES_PNG, DB.SELECT_SND, null, this, ACTION_AUTO, -1, 30, 30, 30);
 				btnAuto.setCamera(gui.getScene().getGuiCamera());
 				btnAuto.setPosite(Render.getWidth() - 120f - btnAuto.getCenterX(), 100f + 84f * count - btnAuto.getCenterY(), Z);
@@ -103,8 +103,8 @@ public class CBonusesGui : CObject, IActionsReceiver, ITouchHierarchi
 			buttons[i].process();
 		}
 
-		if (freeze >= 0 && gui.getLevel().getModesMgr().isFreezeEnabled() && gui.isPlayTouchEnabled() && isCreepNear())
-			use(freeze);
+		if (freezeIndex >= 0 && gui.getLevel().getModesMgr().isFreezeEnabled() && gui.isPlayTouchEnabled() && isCreepNear())
+			use(freezeIndex);
 	}
 
 	public void draw()
