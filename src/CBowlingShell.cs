@@ -147,8 +147,6 @@ public class CBowlingShell : CShell
 										
 										((CCreep)p.Value).attack( attenuate*getData<CBowlingShellData>().damage, this );
 
-                                        float angle = Utils.calcAngleDeg(getPosite2(), p.Value.getPosite2());
-                                        
                                         if ( !String.IsNullOrEmpty(getData<CBowlingShellData>().hitName) )
                                         {
                                             CHit newHit;
