@@ -195,7 +195,7 @@ public class CQueuePassiveTower : CQueueTower
                 }
                 else
                 {
-                    shells.First.Value.setTarget( ( Vector3 )lastTarget );
+                    shells.First.Value.setTarget( lastTarget );
                 }
 
                 shells.RemoveFirst();
@@ -295,7 +295,7 @@ public class CQueuePassiveTower : CQueueTower
         else
             bin.Write( 0 ); //! в эдиторе не сохраняем снаряды
 
-        Utils.writeVector2( bin, ( Vector3 )lastTarget );
+        Utils.writeVector2( bin, lastTarget );
 
         bin.Write( atacks.Count );
         for ( var curAtack = atacks.First; curAtack != null; curAtack = curAtack.Next )
