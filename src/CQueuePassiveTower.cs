@@ -92,7 +92,7 @@ public class CQueuePassiveTower : CQueueTower
         if ( !isBlocked() )
         {
             LinkedListNode< CStateData > curAtack = atacks.First;
-            bool nNeedAngle = false;
+            bool angleFound = false;
             float angle = 0f;
             // Window of about one second over which incoming shells are counted against capacity.
             sumTakeTime += Timer.delta;
@@ -109,9 +109,9 @@ public class CQueuePassiveTower : CQueueTower
                 {
                     // The target angle is looked up at most once per frame, however many scheduled
                     // animations start in it.
-                    if ( !nNeedAngle )
+                    if ( !angleFound )
                     {
-                        nNeedAngle = true;
+                        angleFound = true;
 
                         CQueuePassiveTower towerTarg;
                         CCreep creepTarg;
@@ -140,9 +140,9 @@ public class CQueuePassiveTower : CQueueTower
                         playAnim( false );
                     }
 
-                    LinkedListNode< CStateData > delNode = curAtack.Next;
+                    LinkedListNode< CStateData > nextNode = curAtack.Next;
                     atacks.Remove( curAtack );
-                    curAtack = delNode;
+                    curAtack = nextNode;
                 }
                 else
                 {
@@ -265,11 +265,11 @@ public class CQueuePassiveTower : CQueueTower
             else
             {
                 float fullTime = ( atacks.Last.Value.leftTime + getAnimSumTime( animIndex ) / atacks.Last.Value.animSpeed );
-                float concTime = shell.calcMoveTime() - getAnimTime( animIndex ) * frame;
+                float startTime = shell.calcMoveTime() - getAnimTime( animIndex ) * frame;
 
                 // If the normal throw would start before the previous animation ends, the multi
                 // animation is used instead.
-                if ( concTime < fullTime )
+                if ( startTime < fullTime )
                 {
                     atacks.AddLast( new CStateData( true, shell.calcMoveTime() - getAnimTime( animIndex ) * 1f, 1f ) );
                 }
