@@ -85,12 +85,12 @@ public class CCheerTower : CBlockTower
                 if ( reloadTime < 0f )
                     reloadTime += 0.5f;
                 // The aura value is inverted into a speed factor, e.g. aura 2 gives 0.5.
-                float attackSpeed = 1f / getData< CCheerTowerData >().aura;
+                float speedKoef = 1f / getData< CCheerTowerData >().aura;
 
                 var creeps = getLevel().getGrid().findAllTargets( getData< CCheerTowerData >().radius, new CFindCreep( getPosite2() ) );
 
                 for ( var curNode = creeps.First; curNode != null; curNode = curNode.Next )
-                    ( ( CCreep )curNode.Value ).freezeAura( attackSpeed );
+                    ( ( CCreep )curNode.Value ).freezeAura( speedKoef );
             }
 
             if ( isAnimEnded() )
