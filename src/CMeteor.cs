@@ -53,9 +53,9 @@ public class CMeteor : CParty
       // of the given position.
       deltaHeight = HEIGHT_960 * DB.getKoef() + Rand.getFloat(0, 256 * DB.getKoef());
       float angle = Rand.getFloat(0, 2 * Mathf.PI);
-      float spos = Rand.getFloat(0, getLevel().getGrid().getHexLength() * radius);
-      target.x = posite.x + spos * Mathf.Cos(angle);
-      target.y = posite.y + spos * Mathf.Sin(angle);
+      float dist = Rand.getFloat(0, getLevel().getGrid().getHexLength() * radius);
+      target.x = posite.x + dist * Mathf.Cos(angle);
+      target.y = posite.y + dist * Mathf.Sin(angle);
     }
     // Horizontal start offset matches the fall slope, so the meteor lands exactly on target.x.
     float deltaX = SPEED_X_960 * DB.getKoef() * deltaHeight / (SPEED_Z_960 * DB.getKoef());
