@@ -102,9 +102,9 @@ public class CArcShell : CShell
 
                 if ( getLevel().getModesMgr().isDamageEnabled() )
                 {
-                    CHit dh = new CHit( getLevel(), "damage_hit" );
-                    dh.activate();
-                    dh.setTarget((CCreep)p.Value);
+                    CHit hit = new CHit( getLevel(), "damage_hit" );
+                    hit.activate();
+                    hit.setTarget((CCreep)p.Value);
                 }
 			}
 
