@@ -25,12 +25,12 @@ public class CBanner : IDPBanner, ITouched
 	public void onUse(CDPBannerMgr _mgr)
 	{
 		mgr = _mgr;
-		Fwk.getTouch().reg((ITouched)this);
+		Fwk.getTouch().reg(this);
 	}
 
 	public void release()
 	{
-		Fwk.getTouch().unreg((ITouched)this);
+		Fwk.getTouch().unreg(this);
 		freeImage();
 	}
 
@@ -101,7 +101,7 @@ public class CBanner : IDPBanner, ITouched
 
 	public string getRequestAddress()
 	{
-		return ((CUserConfig)Config.getUserConfig()).bannerRequestAddress;
+		return Config.getUserConfig().bannerRequestAddress;
 	}
 
 	public string getSavePath()

@@ -77,13 +77,13 @@ public class CSocialSender {
 			if( isAuthenticated() ){
 				foreach( KeyValuePair<string, CAchiv> i in achives ){
 					// Items still queued after a failed connection check are not added twice.
-					if( i.Value.isNeedSend() && !sendeds.Contains( (ISended)i.Value ) ){
-						sendeds.AddLast( (ISended)i.Value );
+					if( i.Value.isNeedSend() && !sendeds.Contains( i.Value ) ){
+						sendeds.AddLast( i.Value );
 					}
 				}
 				foreach( KeyValuePair<string, CScore> i in scores ){
-					if( i.Value.isNeedSend() && !sendeds.Contains( (ISended)i.Value ) ){
-						sendeds.AddLast( (ISended)i.Value );
+					if( i.Value.isNeedSend() && !sendeds.Contains( i.Value ) ){
+						sendeds.AddLast( i.Value );
 					}
 				}
 				state = E_STATE.CHECK_CONNECTION;

@@ -78,7 +78,7 @@ public static class Plugins
 	{
 		try
 		{
-			if ((int)Config.getParams().plugins == (int)E_PLUGINS.AUTO)
+			if (Config.getParams().plugins == E_PLUGINS.AUTO)
 			{
 				if (Platform.getCurrent() == E_PLATFORM.IOS)
 				{
@@ -134,7 +134,7 @@ public static class Plugins
 						using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 						{
 							plugins.CallStatic(	"init", currentActivity,
-												Config.isDebugEnabled(), (int)Config.getParams().purchasesType,
+												Config.isDebugEnabled(), Config.getParams().purchasesType,
 												Config.getParams().purchasesData1, Config.getParams().purchasesData2,
 												Config.getParams().googleAnalitycsAccount, Config.getParams().facebookAppId);
 						}
