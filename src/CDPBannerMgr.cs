@@ -265,18 +265,18 @@ public class CDPBannerMgr {
 				saveConfig(config);
 				closeRadius = 0f;
 				try {
-					int predLength;
+					int index;
 					string s;
-					string predRes = config["image_resolution"];
-					foreach (KeyValuePair<string, string> kav in config) {
+					string resolution = config["image_resolution"];
+					foreach (KeyValuePair<string, string> kvp in config) {
 						// The close button is read from a key "close_<resolution>" whose value is
 						// "x,y,radius". y is flipped against the image height.
-						predLength = kav.Key.IndexOf("close_");
-						if (predLength >= 0) {
-							predLength += "close_".Length;
-							s = kav.Key.Substring(predLength, kav.Key.Length - predLength);
-							if (s == predRes) {
-								s = kav.Value.Replace(" ", string.Empty);
+						index = kvp.Key.IndexOf("close_");
+						if (index >= 0) {
+							index += "close_".Length;
+							s = kvp.Key.Substring(index, kvp.Key.Length - index);
+							if (s == resolution) {
+								s = kvp.Value.Replace(" ", string.Empty);
 								string[] strs = s.Split(new char[]{','});
 								closePosite.x = float.Parse(strs[0]);
 								closePosite.y = imageSize.y - float.Parse(strs[1]);
