@@ -56,13 +56,13 @@ public class CSocialSender {
 	}
 	
 	public void changeScore( string id, long value ){
-		CScore calcScore = null;
+		CScore score = null;
 		if( scores.ContainsKey( id ) ){
-			calcScore = scores[id];
-			calcScore.curScore = value;
+			score = scores[id];
+			score.curScore = value;
 		} else {
-			calcScore = new CScore( id, value );
-			scores[id] = calcScore;
+			score = new CScore( id, value );
+			scores[id] = score;
 		}
 	}
 	
