@@ -7,7 +7,7 @@ using UnityEngine;
 public class CWebPurchases : IPurchases {
 
 	private E_RESULT result;	
-	private ArrayList stringArray = new ArrayList();
+	private ArrayList purchases = new ArrayList();
 
 	public CWebPurchases() {
 	}
@@ -46,12 +46,12 @@ public class CWebPurchases : IPurchases {
 	public string robPurchases() {
 
 		// Entries come out oldest first; an empty queue yields an empty string, never null.
-		if (stringArray.Count == 0) {
+		if (purchases.Count == 0) {
 			return string.Empty;
 		}
 
-		string str = (string)stringArray[0];
-		stringArray.RemoveAt(0);
+		string str = (string)purchases[0];
+		purchases.RemoveAt(0);
 		
 		return str;
 	}
