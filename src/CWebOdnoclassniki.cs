@@ -24,7 +24,7 @@ public class CWebOdnoclassniki : IOdnoclassniki {
 
 	public void sendGetFriendsRequest(int count) {
 		response = E_RESULT.NONE;
-		System.Threading.Thread loadThread = new System.Threading.Thread(waitOneSecond);
+		System.Threading.Thread loadThread = new System.Threading.Thread(waitFourSeconds);
 		loadThread.Start();
 	}
 
@@ -36,7 +36,7 @@ public class CWebOdnoclassniki : IOdnoclassniki {
 
 	public void inviteFriends(string ids, string text) {
 		response = E_RESULT.NONE;
-		System.Threading.Thread loadThread = new System.Threading.Thread(waitOneSecond);
+		System.Threading.Thread loadThread = new System.Threading.Thread(waitFourSeconds);
 		loadThread.Start();
 	}
 
@@ -48,7 +48,7 @@ public class CWebOdnoclassniki : IOdnoclassniki {
 		return response;
 	}
 
-	public void waitOneSecond() {
+	public void waitFourSeconds() {
 		DateTime nowTime = DateTime.Now;
 		while(true) {
 			timeSpan = new TimeSpan(DateTime.Now.Ticks - nowTime.Ticks);
