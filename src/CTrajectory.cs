@@ -79,7 +79,7 @@ public class CTrajectory : CObject
 		this.subWave = _subWave;
 		this.wave = _wave;
 		this.alpha = 1f;
-		this.arrows = new CTrajectory.CArrow[3];
+		this.arrows = new CTrajectory.CArrow[ARROWS_COUNT];
 		for (int i = 0; i < this.arrows.Length; i++)
 		{
 			this.arrows[i] = new CTrajectory.CArrow();
@@ -205,7 +205,7 @@ public class CTrajectory : CObject
 	public void process()
 	{
 		// Speed of 300 units per second at 960 scale, adjusted by DB.getKoef for the screen.
-		float num = Timer.delta * 300f * DB.getKoef();
+		float num = Timer.delta * ARROW_SPEED_960 * DB.getKoef();
 		if (this.state == CTrajectory.E_STATE.MOVE)
 		{
 			if (this.traj.Length > 0)
@@ -234,7 +234,7 @@ public class CTrajectory : CObject
 			}
 			// Every 30 scaled units each arrow takes the place, frame and transform of the one
 			// ahead, so they trail by a fixed spacing.
-			if (this.sumLength >= 30f * DB.getKoef())
+			if (this.sumLength >= ARROW_DELTA_960 * DB.getKoef())
 			{
 				this.sumLength = 0f;
 				for (int i = this.arrows.Length - 1; i > 0; i--)
@@ -250,7 +250,7 @@ public class CTrajectory : CObject
 			}
 			this.leftTime += Timer.delta;
 			// Checks wave completion only once a second to limit scanning all creeps.
-			if (this.leftTime >= 1f)
+			if (this.leftTime >= SCAN_TIME)
 			{
 				this.leftTime = 0f;
 				if (this.level.getWavesMgr().isEnded(this.wave, this.subWave))
@@ -282,7 +282,7 @@ public class CTrajectory : CObject
 			else
 			{
 				// Linear fade over 0.5 s; e.g. 0.25 s left gives alpha 0.5.
-				this.alpha = this.leftTime / 0.5f;
+				this.alpha = this.leftTime / HIDE_TIME;
 			}
 			for (int j = 0; j < this.arrows.Length; j++)
 			{
@@ -314,7 +314,7 @@ public class CTrajectory : CObject
 		if (this.state == CTrajectory.E_STATE.MOVE)
 		{
 			this.state = CTrajectory.E_STATE.HIDE;
-			this.leftTime = 0.5f;
+			this.leftTime = HIDE_TIME;
 		}
 	}
 
