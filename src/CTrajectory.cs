@@ -90,7 +90,7 @@ public class CTrajectory : CObject
 			{
 				// Trailing arrows start fainter: 1.0, 0.7, 0.4. The base alpha is kept so fading
 				// multiplies instead of compounding.
-				this.arrows[i].sprite.setAlpha(1f - (float)i * 0.3f);
+				this.arrows[i].sprite.setAlpha(1f - i * 0.3f);
 			}
 			this.arrows[i].alpha = this.arrows[i].sprite.getAlpha();
 		}
@@ -118,13 +118,13 @@ public class CTrajectory : CObject
 		// Jumping creeps path with a different search, so their arrows can differ from walkers'.
 		level.getGraph().calcPath(_startHex, level.getTargetCupHex(), this.path, searchType);
 		this.traj = new Vector2[this.path.Count];
-		LinkedListNode<SHex> linkedListNode = this.path.First;
-		int num = 0;
-		while (linkedListNode != null)
+		LinkedListNode<SHex> node = this.path.First;
+		int index = 0;
+		while (node != null)
 		{
-			this.traj[num] = level.getGrid().fromHex(linkedListNode.Value);
-			linkedListNode = linkedListNode.Next;
-			num++;
+			this.traj[index] = level.getGrid().fromHex(node.Value);
+			node = node.Next;
+			index++;
 		}
 		// An empty path leaves the arrows at their default place and process() skips movement.
 		if (this.traj.Length > 0)
@@ -146,33 +146,33 @@ public class CTrajectory : CObject
 	/// </summary>
 	public bool isPathChanged()
 	{
-		E_SEARCH eSEARCH;
+		E_SEARCH searchType;
 		if (this.creepType == typeof(CJumpCreep))
 		{
-			eSEARCH = E_SEARCH.JUMPS;
+			searchType = E_SEARCH.JUMPS;
 		}
 		else if (this.creepType == typeof(CBlockCreep))
 		{
-			eSEARCH = E_SEARCH.SIMPLE;
+			searchType = E_SEARCH.SIMPLE;
 		}
 		else
 		{
-			eSEARCH = E_SEARCH.SIMPLE;
+			searchType = E_SEARCH.SIMPLE;
 		}
-		LinkedList<SHex> linkedList = new LinkedList<SHex>();
-		level.getGraph().calcPath(this.startHex, this.level.getTargetCupHex(), linkedList, eSEARCH);
-		LinkedListNode<SHex> linkedListNode = linkedList.First;
-		LinkedListNode<SHex> linkedListNode2 = this.path.First;
-		while (linkedListNode != null && linkedListNode2 != null)
+		LinkedList<SHex> newPath = new LinkedList<SHex>();
+		level.getGraph().calcPath(this.startHex, this.level.getTargetCupHex(), newPath, searchType);
+		LinkedListNode<SHex> newNode = newPath.First;
+		LinkedListNode<SHex> oldNode = this.path.First;
+		while (newNode != null && oldNode != null)
 		{
-			if (linkedListNode.Value != linkedListNode2.Value)
+			if (newNode.Value != oldNode.Value)
 			{
 				return true;
 			}
-			linkedListNode = linkedListNode.Next;
-			linkedListNode2 = linkedListNode2.Next;
+			newNode = newNode.Next;
+			oldNode = oldNode.Next;
 		}
-		return linkedListNode != null || linkedListNode2 != null;
+		return newNode != null || oldNode != null;
 	}
 
 	public override void release()
@@ -205,14 +205,14 @@ public class CTrajectory : CObject
 	public void process()
 	{
 		// Speed of 300 units per second at 960 scale, adjusted by DB.getKoef for the screen.
-		float num = Timer.delta * ARROW_SPEED_960 * DB.getKoef();
+		float step = Timer.delta * ARROW_SPEED_960 * DB.getKoef();
 		if (this.state == CTrajectory.E_STATE.MOVE)
 		{
 			if (this.traj.Length > 0)
 			{
 				// Reads traj[curIndex+1], so a one-hex path would go past the array end; paths
 				// need two or more points.
-				if ((this.headPosite - this.traj[this.curIndex + 1]).magnitude < num)
+				if ((this.headPosite - this.traj[this.curIndex + 1]).magnitude < step)
 				{
 					this.sumLength += (this.headPosite - this.traj[this.curIndex + 1]).magnitude;
 					this.headPosite = this.traj[this.curIndex + 1];
@@ -228,8 +228,8 @@ public class CTrajectory : CObject
 				}
 				else
 				{
-					this.headPosite += (this.traj[this.curIndex + 1] - this.traj[this.curIndex]).normalized * num;
-					this.sumLength += num;
+					this.headPosite += (this.traj[this.curIndex + 1] - this.traj[this.curIndex]).normalized * step;
+					this.sumLength += step;
 				}
 			}
 			// Every 30 scaled units each arrow takes the place, frame and transform of the one
@@ -255,16 +255,16 @@ public class CTrajectory : CObject
 				this.leftTime = 0f;
 				if (this.level.getWavesMgr().isEnded(this.wave, this.subWave))
 				{
-					bool flag = true;
-					for (LinkedListNode<IParty> linkedListNode = this.level.getPartys(E_PARTY.CREEP).First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+					bool waveGone = true;
+					for (LinkedListNode<IParty> node = this.level.getPartys(E_PARTY.CREEP).First; node != null; node = node.Next)
 					{
-						if (!((CCreep)linkedListNode.Value).isDied() && ((CCreep)linkedListNode.Value).getWave() == this.wave && ((CCreep)linkedListNode.Value).getSubWave() == this.subWave)
+						if (!((CCreep)node.Value).isDied() && ((CCreep)node.Value).getWave() == this.wave && ((CCreep)node.Value).getSubWave() == this.subWave)
 						{
-							flag = false;
+							waveGone = false;
 							break;
 						}
 					}
-					if (flag)
+					if (waveGone)
 					{
 						this.hide();
 					}
@@ -336,38 +336,38 @@ public class CTrajectory : CObject
 	/// </summary>
 	private void rotateArrow(CSprite arrow)
 	{
-		float num = Utils.calcAngleDeg(this.traj[this.curIndex], this.traj[this.curIndex + 1]);
-		if (num >= 22.5f && (double)num < 67.5)
+		float angle = Utils.calcAngleDeg(this.traj[this.curIndex], this.traj[this.curIndex + 1]);
+		if (angle >= 22.5f && angle < 67.5f)
 		{
 			arrow.setFrame((int)(this.color + 1));
 			arrow.setTransform(E_TRANSFORM.NONE);
 		}
-		else if (num >= 67.5f && (double)num < 112.5)
+		else if (angle >= 67.5f && angle < 112.5f)
 		{
 			arrow.setFrame((int)this.color);
 			arrow.setTransform(E_TRANSFORM.ROT90);
 		}
-		else if (num >= 112.5f && (double)num < 157.5)
+		else if (angle >= 112.5f && angle < 157.5f)
 		{
 			arrow.setFrame((int)(this.color + 1));
 			arrow.setTransform(E_TRANSFORM.MIRROR_ROT180);
 		}
-		else if (num >= 157.5f && (double)num < 202.5)
+		else if (angle >= 157.5f && angle < 202.5f)
 		{
 			arrow.setFrame((int)this.color);
 			arrow.setTransform(E_TRANSFORM.MIRROR_ROT180);
 		}
-		else if (num >= 202.5f && (double)num < 247.5)
+		else if (angle >= 202.5f && angle < 247.5f)
 		{
 			arrow.setFrame((int)(this.color + 1));
 			arrow.setTransform(E_TRANSFORM.ROT180);
 		}
-		else if (num >= 247.5f && (double)num < 292.5)
+		else if (angle >= 247.5f && angle < 292.5f)
 		{
 			arrow.setFrame((int)this.color);
 			arrow.setTransform(E_TRANSFORM.ROT270);
 		}
-		else if (num >= 292.5f && (double)num < 337.5)
+		else if (angle >= 292.5f && angle < 337.5f)
 		{
 			arrow.setFrame((int)(this.color + 1));
 			arrow.setTransform(E_TRANSFORM.MIRROR);
