@@ -122,15 +122,15 @@ public class Spriter : CObject
 		try
 		{
 			bytesData	= _bytesData;
-			byte	zVersion = readByte();
-			if (zVersion == 4)
+			byte	version = readByte();
+			if (version == 4)
 			{
 				loadSpriteV4();
-				parseSprtie();
+				parseSprite();
 			}
 			else
 			{
-				error("unsupported version - " + zVersion);
+				error("unsupported version - " + version);
 				return (null);
 			}
 		}
@@ -473,7 +473,7 @@ public class Spriter : CObject
 		}
 	}
 	
-	private void	parseSprtie()
+	private void	parseSprite()
 	{
 		sprite.frames = new CFrame[framesInfo.Length];
 		for (int i = 0; i < sprite.frames.Length; ++i)
