@@ -209,14 +209,14 @@ using System;
 											 ref CTexture tex, int n, int i, int j, int k, E_TRANSFORM trans) {
 					float shiftX = 0;
 					float shiftY = 0;
-					float writtenShift = 0;	
-					float shiftYWritten = 0;
+					float shiftWidth = 0;	
+					float shiftHeight = 0;
 					// When anti-stretch is on, texture coordinates are nudged by one pixel and
 					// divided by size minus one. For example, a width of 256 is divided by 255.
 					if (Platform.isAntiStretch()) {
-						writtenShift = -1.0f;
+						shiftWidth = -1.0f;
 						shiftY = -1; 
-						shiftYWritten = -1;
+						shiftHeight = -1;
 						if (trans == E_TRANSFORM.MIRROR) {    
 							shiftX = 1;
 						}
@@ -225,31 +225,31 @@ using System;
 					// The y coordinate is flipped because sources measure from the top of the
 					// texture, while UV v runs upward from the bottom.
 					if (trans == E_TRANSFORM.NONE) { 
-						texCrds[i*n*n+j*n+k].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+j*n+k].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten);      
+						texCrds[i*n*n+j*n+k].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+j*n+k].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftHeight);      
 					} else if (trans == E_TRANSFORM.ROT90) {
 						// Rotated cases write to the transposed index (k*n+j), which turns the
 						// sampled image by a quarter turn on the grid.
-						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);
-						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten);        
+						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + shiftWidth);
+						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftHeight);        
 					} else if (trans == E_TRANSFORM.MIRROR_ROT90) {
-						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten);     
+						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+k*n+j].y = (tex.height + shiftY - sources[i].y - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftHeight);     
 					} else if (trans == E_TRANSFORM.ROT270) { 
-						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+k*n+j].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten); 
+						texCrds[i*n*n+k*n+j].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+k*n+j].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftHeight); 
 					} else if (trans == E_TRANSFORM.MIRROR_ROT270) { 
-						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+k*n+j].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten); 
+						texCrds[i*n*n+k*n+j].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+k*n+j].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftHeight); 
 					} else if (trans == E_TRANSFORM.ROT180) { 
-						texCrds[i*n*n+j*n+k].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+j*n+k].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten); 
+						texCrds[i*n*n+j*n+k].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+j*n+k].y = (tex.height - shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftHeight); 
 					} else if (trans == E_TRANSFORM.MIRROR) { 
-						texCrds[i*n*n+j*n+k].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+j*n+k].y = (tex.height - sources[i].y + shiftY - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftYWritten); 
+						texCrds[i*n*n+j*n+k].x = (sources[i].x - shiftX + sources[i].width*(n-1-j)/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+j*n+k].y = (tex.height - sources[i].y + shiftY - sources[i].height*(n-1-k)/(n-1))/(tex.orignTex.height + shiftHeight); 
 					} else if (trans == E_TRANSFORM.MIRROR_ROT180) { 
-						texCrds[i*n*n+j*n+k].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + writtenShift);  
-						texCrds[i*n*n+j*n+k].y = (tex.height + shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftYWritten); 
+						texCrds[i*n*n+j*n+k].x = (sources[i].x + shiftX + sources[i].width*j/(n-1))/(tex.orignTex.width + shiftWidth);  
+						texCrds[i*n*n+j*n+k].y = (tex.height + shiftY - sources[i].y - sources[i].height*k/(n-1))/(tex.orignTex.height + shiftHeight); 
 					}
 				}
 	}
