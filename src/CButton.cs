@@ -56,7 +56,7 @@ public class CButton : CSprite, IButton
     {
         base.release();
         // Unregister from the touch manager so a released button stops receiving touch callbacks.
-        Fwk.getTouch().unreg((ITouched) this);
+        Fwk.getTouch().unreg(this);
     }
 
     // from IButton
@@ -239,7 +239,7 @@ public class CButton : CSprite, IButton
         // Frames must be set before registering, so the first touch already sees the right frame.
         setFrame(upFrame);
 
-        Fwk.getTouch().reg((ITouched) this);
+        Fwk.getTouch().reg(this);
 
         // Active is set last, so the button becomes active only once it is fully configured.
         actived = true;

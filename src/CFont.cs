@@ -89,7 +89,7 @@ public class CFont : CObject
 			i.ch.release();
 		}
 		Fwk.getStats().freeVideoMem((Texture2D)tex.orignTex);
-		Object.DestroyImmediate((Texture2D)tex.orignTex);
+		Object.DestroyImmediate(tex.orignTex);
 	}
 
 	/// <summary>

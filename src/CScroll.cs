@@ -144,7 +144,7 @@ public class CScroll : CObject3D
 		arrows.release();
 
 		// texture.
-		UnityEngine.Object.DestroyImmediate((Texture2D)pixelTex.orignTex);
+		UnityEngine.Object.DestroyImmediate(pixelTex.orignTex);
 	}
 
 	public CScrollArrows getArrows()

@@ -39,7 +39,7 @@ public class CTapButton : CSprite, ITapButton
         actived = true;
         setFrame(upFrame);
 
-        Fwk.getTouch().reg((ITouched) this);
+        Fwk.getTouch().reg(this);
     }
 
     public CTapButton(  string spriteName, string texName,
@@ -62,14 +62,14 @@ public class CTapButton : CSprite, ITapButton
         unactiveActionId = _unactiveActionId;
         setFrame(upFrame);
 
-        Fwk.getTouch().reg((ITouched) this);
+        Fwk.getTouch().reg(this);
     }
 
     // from CObject
     public override void release()
     {
         base.release();
-        Fwk.getTouch().unreg((ITouched) this);
+        Fwk.getTouch().unreg(this);
     }
 
     // from ITapButton
