@@ -362,7 +362,7 @@ public class CScroll : CObject3D
 					if(state == E_STATE.TOUCH)
 					{
 						// compute position.
-						float posteX = lastX - startX + episodeX;
+						float positeX = lastX - startX + episodeX;
 
 						// bounds.
 						float minX = -(episodes.Length - 0.5f) * Render.getWidth();
@@ -371,13 +371,13 @@ public class CScroll : CObject3D
 						float maxX = Render.getHalfWidth();
 
 						// fit to bounds.
-						if(posteX < minX + 1)
-							posteX = minX + 1;
-						else if(posteX > maxX - 1)
-							posteX = maxX - 1;
+						if(positeX < minX + 1)
+							positeX = minX + 1;
+						else if(positeX > maxX - 1)
+							positeX = maxX - 1;
 
 						// move episodes.
-						setPositeX(posteX);
+						setPositeX(positeX);
 					}
 
 					// pretouch.
