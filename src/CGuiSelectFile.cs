@@ -283,7 +283,7 @@ public class CGuiSelectFile : CRelator
         }
 
         y += 50.0f;
-        x += 870.0f - 100.0f;
+        x += 870.0f - GUI_WIDTH;
 
         if ( GUI.Button( new Rect( x, y, GUI_WIDTH, GUI_HEIGHT), save ? "Save" : "Open") && fileName != null && fileName.Length > 0)
         {
