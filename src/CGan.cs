@@ -139,7 +139,7 @@ public class CGan :
 
 		// Without a test mode the dimension is sent in lower case; test modes are sent exactly as
 		// named.
-		if(game.getStore().getTestMode() == C.TEST_NONE)
+		if(game.getStore().getTestMode() == E_TEST_MODE.TEST_NONE)
 		{
 			Plugins.getGan().setCustomDimension(ECustomDimension.STORE, game.getStore().getTestMode().ToString().ToLower());
 		}

@@ -220,9 +220,9 @@ public class CStore
 		realPlay = false;
 	}
 
-	public C getTestMode()
+	public E_TEST_MODE getTestMode()
 	{
-		return C.TEST_NONE;
+		return E_TEST_MODE.TEST_NONE;
 	}
 
 	public LinkedList<string> getUnlockedTowers()

@@ -1,7 +1,7 @@
 /// <summary>
 /// Test mode of the store, reported to analytics as the STORE dimension; this build runs no test.
 /// </summary>
-public enum C
+public enum E_TEST_MODE
 {
 	TEST_NONE
 }
