@@ -331,7 +331,7 @@ public class CGan :
 	}
 
 	/// <summary>
-	/// At level end, onLEvilEnd credits the whole time since lastTimeScaleTime, background time
+	/// At level end, trackLevelEnd credits the whole time since lastTimeScaleTime, background time
 	/// included. Subtracting the absence here in advance cancels it out.
 	/// </summary>
 	public void onAppForeground()
@@ -462,7 +462,7 @@ public class CGan :
 		trackEvent(tempNameOfLevel, "win_money", lastLevel.getGold());
 		trackEvent(tempNameOfLevel, "win_staginess", lastLevel.getLocalSpecs());
 
-		onLEvilEnd(tempNameOfLevel);
+		trackLevelEnd(tempNameOfLevel);
 
 		refreshesInRow = 0;
 		losesInRow = 0;
@@ -477,7 +477,7 @@ public class CGan :
 		trackEvent(tempNameOfLevel, "lose_money", lastLevel.getGold());
 		trackEvent(tempNameOfLevel, "lose_staginess", lastLevel.getLocalSpecs());
 
-		onLEvilEnd(tempNameOfLevel);
+		trackLevelEnd(tempNameOfLevel);
 
 		refreshesInRow = 0;
 		losesInRow++;
@@ -540,7 +540,7 @@ public class CGan :
 		trackEvent(tempNameOfLevel, "restart_money", lastLevel.getGold());
 		trackEvent(tempNameOfLevel, "restart_staginess", lastLevel.getLocalSpecs());
 
-		onLEvilEnd(tempNameOfLevel);
+		trackLevelEnd(tempNameOfLevel);
 		refreshesInRow++;
 		losesInRow = 0;
 	}
@@ -762,7 +762,7 @@ public class CGan :
 	/// Called on win, lose and restart. It closes the open speed interval, then reports the
 	/// per-level counters and tower statistics. onLevelBegin resets these.
 	/// </summary>
-	private void onLEvilEnd(string tempNameOfLevel)
+	private void trackLevelEnd(string tempNameOfLevel)
 	{
 		if(waveStarted)
 		{
@@ -1003,36 +1003,36 @@ public class CGan :
 
 		// Ten levels per episode, and the value is 1-based, e.g. max level 14 reports episode_2
 		// with 15. Index 39 counts as episode 4 until it has stars.
-		int tLevelNum = game.getStore().getMaxLevel();
+		int maxLevel = game.getStore().getMaxLevel();
 
-		if(tLevelNum < 10)
+		if(maxLevel < 10)
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_1", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_1", (maxLevel + 1));
 		}
 		else
-			if(tLevelNum < 20)
+			if(maxLevel < 20)
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_2", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_2", (maxLevel + 1));
 		}
 		else
-				if(tLevelNum < 30)
+				if(maxLevel < 30)
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_3", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_3", (maxLevel + 1));
 		}
 		else
-					if(tLevelNum < 39)
+					if(maxLevel < 39)
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_4", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_4", (maxLevel + 1));
 		}
 		else
 						if(game.getStore().getLevelData(39).stars == 0) //bonus_level
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_4", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_4", (maxLevel + 1));
 		}
 		else
 							if(game.getStore().getLevelData(39).stars > 0) //bonus_level
 		{
-			trackEvent("System", "purse_add_" + (index + 1) + "_episode_all", (tLevelNum + 1));
+			trackEvent("System", "purse_add_" + (index + 1) + "_episode_all", (maxLevel + 1));
 		}
 	}
 
@@ -1192,11 +1192,8 @@ public class CGan :
 
 	private string getLevelName(int levelNumber)
 	{
-		string tempLocName;
 		// Zero-based index to "episode.level", both 1-based, e.g. 23 gives "level_3.4".
-		tempLocName = "level_" + ((levelNumber / 10) + 1).ToString() + "." + ((levelNumber % 10) + 1).ToString();
-
-		return tempLocName;
+		return "level_" + ((levelNumber / 10) + 1).ToString() + "." + ((levelNumber % 10) + 1).ToString();
 	}
 
 	public void onFacebookShare(bool byAllStars)
@@ -1245,8 +1242,8 @@ public class CGan :
 		}
 	}
 
-	private static void trackEvent(string secondStr, string property, int value)
+	private static void trackEvent(string action, string label, int value)
 	{
-		Plugins.getGan().trackEvent(getGameVersion(), secondStr, property, value);
+		Plugins.getGan().trackEvent(getGameVersion(), action, label, value);
 	}
 }
