@@ -244,7 +244,7 @@ public class CAchiver : IGameCollector, ILevelCollector
 		changeAchiv(epAchiv, stars * 100f / 30f);
 
 		stars = 0;
-		for(int i = 0; i < 40; i++)
+		for(int i = 0; i < CStore.LEVELS_COUNT; i++)
 		{
 			if(!lastLevel.getGame().getStore().getLevelData(i).locked)
 				stars += lastLevel.getGame().getStore().getLevelData(i).stars;
@@ -253,7 +253,7 @@ public class CAchiver : IGameCollector, ILevelCollector
 		changeAchiv(E_ACHIV.ALLSTARS, stars * 100f / 120f);
 
 		float score = 0;
-		for(int i = 0; i < 40; i++)
+		for(int i = 0; i < CStore.LEVELS_COUNT; i++)
 		{
 			if(!lastLevel.getGame().getStore().getLevelData(i).locked)
 				score += lastLevel.getGame().getStore().getLevelData(i).score;

@@ -446,7 +446,7 @@ public class CGame : CRelator, IMain
 		else if (cmd.isEqual ("levels"))
 		{
 			message ("levels stats:");
-			for (int i = 0; i < 40; ++i)
+			for (int i = 0; i < CStore.LEVELS_COUNT; ++i)
 			{
 				message ("level " + (i + 1).ToString ());
 				message ("   replays: " + store.getLevelData (i).replays.ToString ());
@@ -479,7 +479,7 @@ public class CGame : CRelator, IMain
 		
 		else if (cmd.isEqual ("unblock"))
 		{
-			for (int i = 0; i < 40; ++i)
+			for (int i = 0; i < CStore.LEVELS_COUNT; ++i)
 				store.getLevelData (i).locked = false;
 			
 			message ("unlock all level");
@@ -489,7 +489,7 @@ public class CGame : CRelator, IMain
 		
 		else if (cmd.isEqual ("allstars"))
 		{
-			for (int i = 0; i < 40; ++i) {
+			for (int i = 0; i < CStore.LEVELS_COUNT; ++i) {
 				store.getLevelData (i).locked = false;
 				store.getLevelData (i).stars = 3;
 			}

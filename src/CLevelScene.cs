@@ -83,7 +83,7 @@ public class CLevelScene : CDarkScene
 			editor.createGO();
 			editor.enableGui();
 		}
-		else if (getMgr().getStore().getUnlockedTowers().Count > 5 && getMgr().getStore().getCurLevel() != selTowersLevel)
+		else if (getMgr().getStore().getUnlockedTowers().Count > CStore.SLOTS_COUNT && getMgr().getStore().getCurLevel() != selTowersLevel)
 		{
 			// More towers than slots: the player picks them before the match.
 			selTowersLevel = getMgr().getStore().getCurLevel();
