@@ -293,7 +293,7 @@ public class CAchiver : IGameCollector, ILevelCollector
 	{
 	}
 
-	public void onLevelScale(int sael)
+	public void onLevelScale(int scale)
 	{
 	}
 
