@@ -98,8 +98,7 @@ public class CGame : CRelator, IMain
 		enablePause ();
 		enableQuit ();
 
-		string str = "Build date : " +((CUserConfig)Config.getUserConfig()).buildDate.ToString(new System.Globalization.CultureInfo("ru-RU"));
-		Fwk.message(str);
+		Fwk.message("Build date : " +((CUserConfig)Config.getUserConfig()).buildDate.ToString(new System.Globalization.CultureInfo("ru-RU")));
 		
 		restart ();
 	} // CGame
@@ -622,7 +621,7 @@ public class CGame : CRelator, IMain
 					s = System.IO.File.Open (Platform.getSavePath () + "/crashregion" + (Rand.getUInt (100)).ToString () + ".png", FileMode.Create);
 				
 				byte[] bytes = t.EncodeToPNG ();
-				s.Write (t.EncodeToPNG (), 0, bytes.Length);
+				s.Write (bytes, 0, bytes.Length);
 				s.Close ();
 				
 				UnityEngine.Object.DestroyImmediate (t);
