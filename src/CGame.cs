@@ -420,17 +420,17 @@ public class CGame : CRelator, IMain
 		
 		if (cmd.isEqual ("unlock"))
 		{
-			SMakeObjectData[] towers = DB.makeAvailableTowers ();
+			SMakeObjectData[] items = DB.makeAvailableTowers ();
 			
-			for (int i = 0; i < towers.Length; ++i)
-				if (store.getUnlockedTowers ().Contains (towers [i].dataName) == false)
-					store.getUnlockedTowers ().AddLast (towers [i].dataName);
+			for (int i = 0; i < items.Length; ++i)
+				if (store.getUnlockedTowers ().Contains (items [i].dataName) == false)
+					store.getUnlockedTowers ().AddLast (items [i].dataName);
 				
-			towers = DB.makeAvailableBonuses ();
+			items = DB.makeAvailableBonuses ();
 			
-			for (int i = 0; i < towers.Length; ++i)
-				if (store.getUnlockedBonuses ().Contains (towers [i].dataName) == false)
-					store.getUnlockedBonuses ().AddLast (towers [i].dataName);
+			for (int i = 0; i < items.Length; ++i)
+				if (store.getUnlockedBonuses ().Contains (items [i].dataName) == false)
+					store.getUnlockedBonuses ().AddLast (items [i].dataName);
 
 			scenesMgr.switchScene (typeof(CLevelScene));
 
