@@ -204,11 +204,11 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 		{
 			if (msg.getIndex() >= 0)
 			{
-				int num = msg.getIndex();
+				int choice = msg.getIndex();
 				
 				freeMessage();
 				// Choice 0 saves and quits; any other choice returns to the menu.
-				if (num == 0)
+				if (choice == 0)
 				{
 					scene.getMgr().getGame().save(false);
 					Fwk.quit();
@@ -326,9 +326,9 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 		{
 			if (msg.getIndex() >= 0)
 			{
-				int num = msg.getIndex();
+				int choice = msg.getIndex();
 				freeMessage();
-				if (num == 0)
+				if (choice == 0)
 				{
 					Plugins.getVungle().showAd();
 					// 100 points are added right after the ad is started, not after it finishes.
@@ -504,22 +504,22 @@ public class CMainMenu: CObject, IActionsReceiver, ITouchHierarchi, IEMailAlgRec
 
 	public void processVungle()
 	{
-	    IVungle iVungle = Plugins.getVungle();
-        DateTime d3 = System.DateTime.Now;
-		DateTime d2 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+	    IVungle vungle = Plugins.getVungle();
+        DateTime now = System.DateTime.Now;
+		DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 		// Hours since the Unix epoch in UTC, so the 12-hour gap does not depend on the local time
 		// zone.
-		TimeSpan ts_DotNet = d3.ToUniversalTime() - d2;
-		double num = ts_DotNet.TotalHours;
-		Debug.Log("mydebug vungle diff "+(num - iVungle.getLastShowHours()));
+		TimeSpan sinceEpoch = now.ToUniversalTime() - epoch;
+		double hours = sinceEpoch.TotalHours;
+		Debug.Log("mydebug vungle diff "+(hours - vungle.getLastShowHours()));
 		// The offer is shown at most once per 12 hours and only when a video is ready; the time is
 		// stored when offered, not when watched.
-		if (num - iVungle.getLastShowHours() > 12 && iVungle.isVideoAvailable())
+		if (hours - vungle.getLastShowHours() > 12 && vungle.isVideoAvailable())
 		{
 			Debug.Log("mydebug play vungle");
             newMessage(new CMessage(scene, scene.getMgr().getText("vungle"), true, false));
             state = E_STATE.SHOW_VUNGLE;
-            iVungle.setLastShowHours(num);
+            vungle.setLastShowHours(hours);
 		}
 	}
 
