@@ -83,8 +83,8 @@ public class CItems: CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
 			CItemScreen screen = (CItemScreen)shop.addScreen(typeof(CItemScreen));
 			// The detail screen gets its own clone of the icon set to the current frame, so
 			// releasing the grid does not affect it.
-			CSprite spr = items[actId].button.cloneSprite();
-			spr.setFrame(items[actId].button.getCurFrame());
+			CSprite icon = items[actId].button.cloneSprite();
+			icon.setFrame(items[actId].button.getCurFrame());
 			E_ITEM_TYPE type;
 			if (enableTowers)
 				type = E_ITEM_TYPE.TOWER;
@@ -93,9 +93,9 @@ public class CItems: CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
 			// Locked items open the purchase variant with price and unlock level; unlocked items
 			// open an info-only variant.
 			if (items[actId].state == E_STATE.LOCKED)
-				screen.prepare(spr, type, items[actId].dataName, items[actId].price, items[actId].unlock, items[actId].nameLoc, items[actId].descriptionLoc);
+				screen.prepare(icon, type, items[actId].dataName, items[actId].price, items[actId].unlock, items[actId].nameLoc, items[actId].descriptionLoc);
 			else
-				screen.prepare(spr, items[actId].nameLoc, items[actId].descriptionLoc);
+				screen.prepare(icon, items[actId].nameLoc, items[actId].descriptionLoc);
 			shop.resetScroll();
 		} else
 		if (actId == ACTION_PURSE)
@@ -138,33 +138,33 @@ public class CItems: CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
 			items[i].state = E_STATE.LOCKED;
 			
 			// Fallback icon frame for empty slots: 50 for towers, 51 for bonuses.
-			int num;
+			int frame;
 			if (enableTowers)
-				num = 50;
+				frame = 50;
 			else
-				num = 51;
+				frame = 51;
 			
-			LinkedList<string> lst = null;
+			LinkedList<string> unlocked = null;
 			
 			if (enableTowers)
 			{
 				// TOWER
-				lst = shop.getScene().getMgr().getStore().getUnlockedTowers();
+				unlocked = shop.getScene().getMgr().getStore().getUnlockedTowers();
 				// Slots beyond the available list become UNAVAILABLE with no data name; e.g. with
 				// 5 towers, slots 5 to 7 are empty.
 				if (i < towers.Length)
 				{
-					CTowerData ctd = (CTowerData)DB.getData(towers[i].dataName);
-					num = ctd.iconFrame;
-					items[i].price = ctd.unlockSpecs;
-					items[i].unlock = ctd.unlockLevel;
-					items[i].descriptionLoc = ctd.description;
-					items[i].nameLoc = ctd.name;
+					CTowerData towerData = (CTowerData)DB.getData(towers[i].dataName);
+					frame = towerData.iconFrame;
+					items[i].price = towerData.unlockSpecs;
+					items[i].unlock = towerData.unlockLevel;
+					items[i].descriptionLoc = towerData.description;
+					items[i].nameLoc = towerData.name;
 					items[i].dataName = towers[i].dataName;
 					
 					// A slot starts LOCKED and becomes UNLOCKED only if its data name is in the
 					// store's unlocked list.
-					if (lst.Contains(items[i].dataName)) items[i].state = E_STATE.UNLOCKED;
+					if (unlocked.Contains(items[i].dataName)) items[i].state = E_STATE.UNLOCKED;
 				} else
 				{
 					items[i].dataName = null;
@@ -173,18 +173,18 @@ public class CItems: CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
 			} else
 			{
 				// BONUS
-				lst = shop.getScene().getMgr().getStore().getUnlockedBonuses();
+				unlocked = shop.getScene().getMgr().getStore().getUnlockedBonuses();
 				if (i < bonuses.Length)
 				{
-					CBonusData cbd = (CBonusData)DB.getData(bonuses[i].dataName);
-					num = cbd.bigIconFrame;
-					items[i].price = cbd.unlockSpecs;
-					items[i].unlock = cbd.unlockLevel;
-					items[i].descriptionLoc = cbd.description;
-					items[i].nameLoc = cbd.name;
+					CBonusData bonusData = (CBonusData)DB.getData(bonuses[i].dataName);
+					frame = bonusData.bigIconFrame;
+					items[i].price = bonusData.unlockSpecs;
+					items[i].unlock = bonusData.unlockLevel;
+					items[i].descriptionLoc = bonusData.description;
+					items[i].nameLoc = bonusData.name;
 					items[i].dataName = bonuses[i].dataName;
 				
-					if (lst.Contains(items[i].dataName)) items[i].state = E_STATE.UNLOCKED;
+					if (unlocked.Contains(items[i].dataName)) items[i].state = E_STATE.UNLOCKED;
 				} else
 				{
 					items[i].dataName = null;
@@ -198,7 +198,7 @@ public class CItems: CObject3D, IActionsReceiver, ITouchHierarchi, IScrolled
 				null,
 				null,
 				this, ACTION_ITEM+i,
-				-1, num, num, num);
+				-1, frame, frame, frame);
 			// A ticket is built for every slot, including unavailable ones with price 0, so
 			// release() can free all slots without checks.
 			items[i].ticket = new CTicket(shop.getScene(), items[i].price);
