@@ -37,13 +37,13 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 			CTowerData cTowerData = (CTowerData)DB.getData(this.moveds[j].data.dataName);
 			// Action id 100+j opens the info panel for tower j; onAction relies on ids of 100 and
 			// over mapping back to an index here.
-			this.moveds[j].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", (string)null, this, 3 + j, 100 + j, cTowerData.iconFrame, cTowerData.iconFrame);
+			this.moveds[j].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, ACTION_MOVED + j, 100 + j, cTowerData.iconFrame, cTowerData.iconFrame);
 			this.moveds[j].icon.enableTouch();
 			this.moveds[j].icon.setCamera(scene.getGuiCamera());
 			this.moveds[j].label = new CTicket(scene, cTowerData.unlockSpecs);
 			this.moveds[j].label.setCamera(scene.getGuiCamera());
 		}
-		this.topSlots = new CSelPanel.CSlot[5];
+		this.topSlots = new CSelPanel.CSlot[CStore.SLOTS_COUNT];
 		for (int k = 0; k < this.topSlots.Length; k++)
 		{
 			this.topSlots[k] = new CSelPanel.CSlot();
@@ -71,13 +71,13 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 			// gives -0.75-1.5 = -2.25 icon widths from centre.
 			if (l <= 3)
 			{
-				this.bottomSlots[l].delta = -this.moveds[0].icon.getCenter2() + new Vector2(-this.moveds[0].icon.getSizeX() * 0.75f + this.moveds[0].icon.getSizeX() * 1.5f * (float)(l - 1), back.getMaxY() * 0.43f);
+				this.bottomSlots[l].delta = -this.moveds[0].icon.getCenter2() + new Vector2(-this.moveds[0].icon.getSizeX() * 0.75f + this.moveds[0].icon.getSizeX() * 1.5f * (l - 1), back.getMaxY() * 0.43f);
 			}
 			else
 			{
 				// Lower row reuses the column formula via l % 4 and sits 1.1 icon heights below
 				// row 0.
-				this.bottomSlots[l].delta = new Vector2(-this.moveds[0].icon.getCenterX(), 0f) + new Vector2(-this.moveds[0].icon.getSizeX() * 0.75f + this.moveds[0].icon.getSizeX() * 1.5f * (float)(l % 4 - 1), this.bottomSlots[0].delta.y - this.moveds[0].icon.getSizeY() * 1.1f);
+				this.bottomSlots[l].delta = new Vector2(-this.moveds[0].icon.getCenterX(), 0f) + new Vector2(-this.moveds[0].icon.getSizeX() * 0.75f + this.moveds[0].icon.getSizeX() * 1.5f * (l % 4 - 1), this.bottomSlots[0].delta.y - this.moveds[0].icon.getSizeY() * 1.1f);
 			}
 		}
 		this.selectText = new CStaticText(getScene().getMgr().getFonts().getFont1());
@@ -128,7 +128,7 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 				bool flag2 = false;
 				while (linkedListNode2 != null)
 				{
-					if (!(linkedListNode2.Value != this.moveds[i].data.dataName))
+					if (linkedListNode2.Value == this.moveds[i].data.dataName)
 					{
 						flag2 = true;
 						break;
@@ -169,7 +169,7 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 			CTowerData cTowerData = (CTowerData)DB.getData(this.moveds[actId].data.dataName);
 			cItemPanel.prepare(cSprite, E_ITEM_TYPE.TOWER, this.moveds[actId].data.dataName, cTowerData.unlockSpecs, cTowerData.unlockLevel, cTowerData.name, cTowerData.description);
 		}
-		else if (actId == 2)
+		else if (actId == ACTION_CONFIRM)
 		{
 			// Rebuild the saved slot list in top-slot order; towers still moving up count as
 			// selected.
