@@ -17,7 +17,7 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		back.setFrame(44);
 		// X offsets of the five top slots, as fractions of a 845-unit-wide background, so they
 		// scale with the sprite; e.g. the first slot sits at -314/845 of its width.
-		float[] array = new float[]{back.getSizeX() * -314f / 845f, back.getSizeX() * -156f / 845f, back.getSizeX() * 0f / 845f, back.getSizeX() * 164f / 845f, back.getSizeX() * 321f / 845f};
+		float[] slotsX = new float[]{back.getSizeX() * -314f / 845f, back.getSizeX() * -156f / 845f, back.getSizeX() * 0f / 845f, back.getSizeX() * 164f / 845f, back.getSizeX() * 321f / 845f};
 		this.moveds = new CSelPanel.CMoved[7];
 		for (int i = 0; i < this.moveds.Length; i++)
 		{
@@ -34,13 +34,13 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		this.moveds[6].data = new SMakeObjectData("capitan_tower", typeof(CCapitanTower));
 		for (int j = 0; j < this.moveds.Length; j++)
 		{
-			CTowerData cTowerData = (CTowerData)DB.getData(this.moveds[j].data.dataName);
+			CTowerData towerData = (CTowerData)DB.getData(this.moveds[j].data.dataName);
 			// Action id 100+j opens the info panel for tower j; onAction relies on ids of 100 and
 			// over mapping back to an index here.
-			this.moveds[j].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, ACTION_MOVED + j, 100 + j, cTowerData.iconFrame, cTowerData.iconFrame);
+			this.moveds[j].icon = new CTapButton("@x/gui/interface@small.bin", "@x/gui/interface@small.png", null, this, ACTION_MOVED + j, 100 + j, towerData.iconFrame, towerData.iconFrame);
 			this.moveds[j].icon.enableTouch();
 			this.moveds[j].icon.setCamera(scene.getGuiCamera());
-			this.moveds[j].label = new CTicket(scene, cTowerData.unlockSpecs);
+			this.moveds[j].label = new CTicket(scene, towerData.unlockSpecs);
 			this.moveds[j].label.setCamera(scene.getGuiCamera());
 		}
 		this.topSlots = new CSelPanel.CSlot[CStore.SLOTS_COUNT];
@@ -48,7 +48,7 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		{
 			this.topSlots[k] = new CSelPanel.CSlot();
 			// Deltas are relative to the first icon's own centre, so every icon shares one origin.
-			this.topSlots[k].delta = -this.moveds[0].icon.getCenter2() + new Vector2(array[k], back.getMaxY() * 0.64f);
+			this.topSlots[k].delta = -this.moveds[0].icon.getCenter2() + new Vector2(slotsX[k], back.getMaxY() * 0.64f);
 		}
 		// Eight bottom cells for seven towers; the last one only shows a placeholder frame and no
 		// tower ever uses it.
@@ -87,9 +87,9 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		// Snapshot of the slots as they were when the panel opened, compared on confirm to decide
 		// whether the level must restart.
 		this.beforeSlots = new LinkedList<string>();
-		for (LinkedListNode<SMakeObjectData> linkedListNode = getScene().getMgr().getStore().getTowersSlots().First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+		for (LinkedListNode<SMakeObjectData> node = getScene().getMgr().getStore().getTowersSlots().First; node != null; node = node.Next)
 		{
-			this.beforeSlots.AddLast(linkedListNode.Value.dataName);
+			this.beforeSlots.AddLast(node.Value.dataName);
 		}
 	}
 
@@ -98,44 +98,44 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		base.show();
 		// Normalise the stored slots first so the layout below matches what will be saved.
 		getScene().getMgr().getStore().autoTowers();
-		int num = 0;
+		int topCount = 0;
 		for (int i = 0; i < this.moveds.Length; i++)
 		{
-			bool flag = false;
-			for (LinkedListNode<SMakeObjectData> linkedListNode = getScene().getMgr().getStore().getTowersSlots().First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+			bool inSlots = false;
+			for (LinkedListNode<SMakeObjectData> node = getScene().getMgr().getStore().getTowersSlots().First; node != null; node = node.Next)
 			{
-				if (linkedListNode.Value.dataName == this.moveds[i].data.dataName)
+				if (node.Value.dataName == this.moveds[i].data.dataName)
 				{
-					flag = true;
+					inSlots = true;
 					break;
 				}
 			}
-			if (flag)
+			if (inSlots)
 			{
 				// Towers already in the store's slot list fill top slots in moveds order, not
-				// stored order; num can reach 5 only if the store holds at most five.
-				this.moveds[i].delta = this.topSlots[num].delta;
-				this.moveds[i].slot = this.topSlots[num];
+				// stored order; topCount can reach 5 only if the store holds at most five.
+				this.moveds[i].delta = this.topSlots[topCount].delta;
+				this.moveds[i].slot = this.topSlots[topCount];
 				this.moveds[i].state = CSelPanel.E_STATE.UP;
-				num++;
+				topCount++;
 			}
 			else
 			{
 				// A tower not selected always returns to its own bottom cell, matched by index.
 				this.moveds[i].slot = this.bottomSlots[i];
 				this.moveds[i].delta = this.bottomSlots[i].delta;
-				LinkedListNode<string> linkedListNode2 = getScene().getMgr().getStore().getUnlockedTowers().First;
-				bool flag2 = false;
-				while (linkedListNode2 != null)
+				LinkedListNode<string> unlockedNode = getScene().getMgr().getStore().getUnlockedTowers().First;
+				bool unlocked = false;
+				while (unlockedNode != null)
 				{
-					if (linkedListNode2.Value == this.moveds[i].data.dataName)
+					if (unlockedNode.Value == this.moveds[i].data.dataName)
 					{
-						flag2 = true;
+						unlocked = true;
 						break;
 					}
-					linkedListNode2 = linkedListNode2.Next;
+					unlockedNode = unlockedNode.Next;
 				}
-				if (flag2)
+				if (unlocked)
 				{
 					this.moveds[i].state = CSelPanel.E_STATE.DOWN;
 					this.moveds[i].icon.enableActive();
@@ -163,11 +163,11 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 		if (actId >= 100)
 		{
 			actId -= 100;
-			CItemPanel cItemPanel = (CItemPanel)getScene().addPanel(typeof(CItemPanel));
-			CSprite cSprite = this.moveds[actId].icon.cloneSprite();
-			cSprite.setFrame(this.moveds[actId].icon.getCurFrame());
-			CTowerData cTowerData = (CTowerData)DB.getData(this.moveds[actId].data.dataName);
-			cItemPanel.prepare(cSprite, E_ITEM_TYPE.TOWER, this.moveds[actId].data.dataName, cTowerData.unlockSpecs, cTowerData.unlockLevel, cTowerData.name, cTowerData.description);
+			CItemPanel panel = (CItemPanel)getScene().addPanel(typeof(CItemPanel));
+			CSprite icon = this.moveds[actId].icon.cloneSprite();
+			icon.setFrame(this.moveds[actId].icon.getCurFrame());
+			CTowerData towerData = (CTowerData)DB.getData(this.moveds[actId].data.dataName);
+			panel.prepare(icon, E_ITEM_TYPE.TOWER, this.moveds[actId].data.dataName, towerData.unlockSpecs, towerData.unlockLevel, towerData.name, towerData.description);
 		}
 		else if (actId == ACTION_CONFIRM)
 		{
@@ -189,19 +189,19 @@ public class CSelTowers : CSelPanel,IActionsReceiver,ITouchHierarchi
 			}
 			// autoTowers runs after the rebuild, so the comparison below sees the final list.
 			getScene().getMgr().getStore().autoTowers();
-			bool flag = false;
-			for (LinkedListNode<SMakeObjectData> linkedListNode = getScene().getMgr().getStore().getTowersSlots().First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+			bool added = false;
+			for (LinkedListNode<SMakeObjectData> node = getScene().getMgr().getStore().getTowersSlots().First; node != null; node = node.Next)
 			{
 				// Only a newly added tower forces a scene restart; removing or reordering just
 				// closes the panel.
-				if (!this.beforeSlots.Contains(linkedListNode.Value.dataName))
+				if (!this.beforeSlots.Contains(node.Value.dataName))
 				{
-					flag = true;
+					added = true;
 					break;
 				}
 			}
 			getScene().getLevel().getGui().recreateTowers();
-			if (flag)
+			if (added)
 			{
 				getScene().getMgr().switchScene(typeof(CLevelScene));
 			}
